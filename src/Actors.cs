@@ -236,7 +236,7 @@ public class Actors : MonoBehaviour
                     }
                 }
 
-                else if(i == (int)EActorBuffer.HEALTH){
+                else if(i == (int)EActorBuffer.RECOVER){
                     healthPoint += Time.deltaTime*buffRecoverSpeed;
                     healthPoint = Mathf.Min(healthPoint,100f);
                     GameContrl.Instance.UIIngame.SetHealth(healthPoint*0.01f);

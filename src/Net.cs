@@ -4,12 +4,6 @@ using System.Collections.Generic;
 using NodeCanvas.BehaviourTrees;
 
 
-[System.Serializable]
-public struct SectionParts
-{
-    public Transform[] parts;
-}
-
 public class Net : MonoBehaviour
 {
     static Net net;

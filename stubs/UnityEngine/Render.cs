@@ -1,0 +1,281 @@
+// Stand-in for the Unity engine: plain camera, render, audio and animation objects. Nothing is
+// drawn, heard or animated here; the state the scripts set is kept and can be read back.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Camera : Behaviour
+    {
+        public float fieldOfView = 60;
+        public float nearClipPlane = 0.3f, farClipPlane = 1000;
+        public RenderTexture targetTexture;
+        public Color backgroundColor = Color.black;
+        public int cullingMask = -1;
+        /// <summary>The enabled camera tagged MainCamera on an active object.</summary>
+        public static Camera main => Engine.SceneObjects().Where(g => g.activeInHierarchy && g.tag == "MainCamera")
+            .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
+        public void Render() { }
+    }
+
+    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+    public class Canvas : Behaviour
+    {
+        public RenderMode renderMode = RenderMode.WorldSpace;
+        public static void ForceUpdateCanvases() { }
+    }
+    public class CanvasGroup : Component
+    {
+        public float alpha = 1;
+        public bool interactable = true, blocksRaycasts = true;
+    }
+
+    public class Shader : Object
+    {
+        public static Shader Find(string name) => new Shader { name = name };
+    }
+
+    public class Material : Object
+    {
+        [SerializeField] Shader m_Shader;
+        public Color color = Color.white;
+        public Texture mainTexture;
+        readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        public Material(Shader shader) { m_Shader = shader; }
+        public Material(Material source) { m_Shader = source.m_Shader; color = source.color; mainTexture = source.mainTexture; values = new Dictionary<string, object>(source.values); name = source.name; }
+        Material() { }
+        public Shader shader { get => m_Shader; set => m_Shader = value; }
+        public void SetFloat(string n, float v) => values[n] = v;
+        public float GetFloat(string n) => values.TryGetValue(n, out object v) && v is float f ? f : 0;
+        public void SetColor(string n, Color v) { values[n] = v; if (n == "_Color") color = v; }
+        public Color GetColor(string n) => values.TryGetValue(n, out object v) && v is Color c ? c : n == "_Color" ? color : Color.white;
+        public void SetTextureOffset(string n, Vector2 v) => values[n + "_ST"] = v;
+        public Vector2 GetTextureOffset(string n) => values.TryGetValue(n + "_ST", out object v) && v is Vector2 o ? o : Vector2.zero;
+        public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
+        public bool HasProperty(string n) => values.ContainsKey(n);
+    }
+
+    public class Mesh : Object
+    {
+        public Vector3[] vertices = new Vector3[0];
+        public int[] triangles = new int[0];
+        public Vector2[] uv = new Vector2[0];
+        public void RecalculateNormals() { }
+        public void RecalculateBounds() { }
+    }
+
+    public class Renderer : Component
+    {
+        [SerializeField] bool m_Enabled = true;
+        [SerializeField] Material m_Material;
+        public bool enabled { get => m_Enabled; set => m_Enabled = value; }
+        public Material material { get => m_Material; set => m_Material = value; }
+        public Material sharedMaterial { get => m_Material; set => m_Material = value; }
+        public Material[] materials { get => m_Material == null ? new Material[0] : new[] { m_Material }; set => m_Material = value.FirstOrDefault(); }
+    }
+    public class MeshRenderer : Renderer { }
+    public class SkinnedMeshRenderer : Renderer { }
+    public class MeshFilter : Component
+    {
+        [SerializeField] Mesh m_Mesh;
+        public Mesh mesh { get => m_Mesh; set => m_Mesh = value; }
+        public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
+    }
+
+    public class LineRenderer : Renderer
+    {
+        [SerializeField] Vector3[] m_Positions = new Vector3[2];
+        public bool useWorldSpace = true;
+        public int positionCount { get => m_Positions.Length; set => Array.Resize(ref m_Positions, value); }
+        public void SetVertexCount(int n) => positionCount = n;
+        public void SetPosition(int i, Vector3 p) { if (i >= m_Positions.Length) positionCount = i + 1; m_Positions[i] = p; }
+        public Vector3 GetPosition(int i) => m_Positions[i];
+    }
+
+    public class ParticleSystem : Component
+    {
+        public Color startColor = Color.white;
+        public bool isPlaying { get; private set; }
+        public void Play() => isPlaying = true;
+        public void Stop() => isPlaying = false;
+    }
+
+    public class AudioClip : Object { public float length = 1; }
+
+    /// <summary>There is no sound device: Play writes "sound: NAME" to the host's output.</summary>
+    public class AudioSource : Behaviour
+    {
+        public float volume = 1;
+        public float pitch = 1;
+        public bool loop;
+        public bool playOnAwake = true;
+        public bool mute;
+        public AudioClip clip;
+        public bool isPlaying { get; private set; }
+        public void Play() { isPlaying = true; Engine.Output.WriteLine("sound: " + name); }
+        public void PlayOneShot(AudioClip c) => Play();
+        public void Stop() => isPlaying = false;
+        public void Pause() => isPlaying = false;
+        public void UnPause() => isPlaying = true;
+    }
+
+    public struct AnimatorStateInfo
+    {
+        public float normalizedTime { get; set; }
+        public float length { get; set; }
+        public int shortNameHash { get; set; }
+        public bool IsName(string n) => false;
+    }
+
+    public class RuntimeAnimatorController : Object { }
+
+    /// <summary>No controller here: parameters are kept and readable, and no state or event fires by itself.</summary>
+    public class Animator : Behaviour
+    {
+        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        public float speed = 1;
+        public RuntimeAnimatorController runtimeAnimatorController;
+        public void SetInteger(string n, int v) => parameters[n] = v;
+        public void SetFloat(string n, float v) => parameters[n] = v;
+        public void SetBool(string n, bool v) => parameters[n] = v;
+        public void SetTrigger(string n) => parameters[n] = true;
+        public void ResetTrigger(string n) => parameters.Remove(n);
+        public int GetInteger(string n) => parameters.TryGetValue(n, out object v) && v is int i ? i : 0;
+        public float GetFloat(string n) => parameters.TryGetValue(n, out object v) && v is float f ? f : 0;
+        public bool GetBool(string n) => parameters.TryGetValue(n, out object v) && v is bool b && b;
+        public void Play(string state) { }
+        public void Rebind() { }
+        public void Update(float deltaTime) { }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => default;
+        /// <summary>Every parameter set so far, in name order.</summary>
+        public IEnumerable<KeyValuePair<string, object>> Parameters => parameters.OrderBy(p => p.Key, StringComparer.Ordinal);
+    }
+
+    public class StateMachineBehaviour : Object
+    {
+        public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
+    }
+
+    public class TextAsset : Object
+    {
+        public TextAsset(string text) { this.text = text; }
+        public string text { get; }
+        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
+    }
+
+    public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        Color[] pixels;
+        public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
+        public Texture2D(int width, int height, TextureFormat format, bool mipmap)
+        {
+            this.width = width; this.height = height;
+            pixels = Enumerable.Repeat(Color.white, width * height).ToArray();
+        }
+        public Color GetPixel(int x, int y) => x >= 0 && y >= 0 && x < width && y < height ? pixels[y * width + x] : Color.clear;
+        public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) pixels[y * width + x] = c; }
+        public Color[] GetPixels() => (Color[])pixels.Clone();
+        public void SetPixels(Color[] c) => pixels = (Color[])c.Clone();
+        public void Apply() { }
+        /// <summary>Nothing is rendered here: the screen reads as black.</summary>
+        public void ReadPixels(Rect source, int destX, int destY)
+        {
+            for (int y = 0; y < (int)source.height; y++)
+                for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, Color.black);
+        }
+        /// <summary>A real PNG (8-bit RGBA, rows bottom-up as Unity stores them).</summary>
+        public byte[] EncodeToPNG()
+        {
+            var raw = new MemoryStream();
+            for (int y = height - 1; y >= 0; y--)
+            {
+                raw.WriteByte(0);
+                for (int x = 0; x < width; x++)
+                {
+                    Color c = pixels[y * width + x];
+                    foreach (float v in new[] { c.r, c.g, c.b, c.a }) raw.WriteByte((byte)Mathf.Clamp(Mathf.RoundToInt(v * 255), 0, 255));
+                }
+            }
+            var z = new MemoryStream();
+            using (var zs = new ZLibStream(z, CompressionLevel.Fastest, true)) raw.WriteTo(zs);
+            var png = new MemoryStream();
+            png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
+            var ihdr = new byte[13];
+            Big(ihdr, 0, (uint)width); Big(ihdr, 4, (uint)height);
+            ihdr[8] = 8; ihdr[9] = 6;
+            Chunk(png, "IHDR", ihdr);
+            Chunk(png, "IDAT", z.ToArray());
+            Chunk(png, "IEND", new byte[0]);
+            return png.ToArray();
+        }
+        static void Big(byte[] b, int at, uint v) { b[at] = (byte)(v >> 24); b[at + 1] = (byte)(v >> 16); b[at + 2] = (byte)(v >> 8); b[at + 3] = (byte)v; }
+        static void Chunk(Stream s, string type, byte[] data)
+        {
+            var head = new byte[8];
+            Big(head, 0, (uint)data.Length);
+            for (int i = 0; i < 4; i++) head[4 + i] = (byte)type[i];
+            s.Write(head);
+            s.Write(data);
+            uint crc = 0xFFFFFFFF;
+            foreach (byte b in head.Skip(4).Concat(data))
+            {
+                crc ^= b;
+                for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xEDB88320 ^ crc >> 1 : crc >> 1;
+            }
+            var tail = new byte[4];
+            Big(tail, 0, ~crc);
+            s.Write(tail);
+        }
+    }
+
+    public class RenderTexture : Texture
+    {
+        public static RenderTexture active { get; set; }
+        public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+    }
+
+    public class Sprite : Object
+    {
+        public Texture2D texture;
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, name = texture?.name ?? "" };
+    }
+
+    public static class RenderSettings
+    {
+        public static Material skybox { get; set; }
+    }
+}
+
+namespace UnityEngine.VR
+{
+    public static class VRSettings
+    {
+        public static bool enabled { get; set; }
+        public static float renderScale { get; set; } = 1;
+    }
+
+    public static class InputTracking
+    {
+        /// <summary>Recentering the headset: the main camera's local rotation goes back to identity.</summary>
+        public static void Recenter()
+        {
+            Camera cam = Camera.main;
+            if (cam != null) cam.transform.localRotation = Quaternion.identity;
+        }
+    }
+}
