@@ -1,0 +1,50 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+/// <summary>
+/// Runs the example as a player would: a fresh process per play, with its own save folder (the
+/// PlayerPrefs file) and working folder, commands typed on standard input.
+/// </summary>
+public sealed class Player : IDisposable
+{
+    public readonly string Dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+
+    public Player() { Directory.CreateDirectory(Dir); }
+
+    /// <summary>Boots the example with the given options, types the commands and returns what it printed.</summary>
+    public string Play(string commands, params string[] args)
+    {
+        var psi = new ProcessStartInfo("dotnet") { WorkingDirectory = Dir, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
+        psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "example.dll"));
+        foreach (string a in args) psi.ArgumentList.Add(a);
+        psi.Environment["UNITY_PERSISTENT_DATA_PATH"] = Dir;
+        using Process p = Process.Start(psi);
+        var err = p.StandardError.ReadToEndAsync();
+        p.StandardInput.Write(commands.Replace(";", "\n") + "\n");
+        p.StandardInput.Close();
+        string output = p.StandardOutput.ReadToEnd();
+        p.WaitForExit();
+        Assert.DoesNotContain("exception:", output);
+        Assert.Equal("", err.Result);
+        return output;
+    }
+
+    /// <summary>The text the first such command printed, up to the next command's echo.</summary>
+    public static string After(string output, string command)
+    {
+        int at = output.IndexOf("> " + command + "\n", StringComparison.Ordinal);
+        Assert.True(at >= 0, "no command " + command);
+        string rest = output.Substring(at + command.Length + 3);
+        int next = rest.IndexOf("\n> ", StringComparison.Ordinal);
+        return next < 0 ? rest : rest.Substring(0, next + 1);
+    }
+
+    /// <summary>The line `show` printed for an object (NAME, or NAME#N).</summary>
+    public static string Line(string output, string name) =>
+        output.Split('\n').Select(l => l.Trim()).FirstOrDefault(l => l == name || l.StartsWith(name + " ")) ?? "";
+
+    public void Dispose() { try { Directory.Delete(Dir, true); } catch (IOException) { } }
+}
