@@ -9,6 +9,7 @@ public static partial class Scenes
     static void BuildMain()
     {
         Camera head = Build.Head();
+        AddVrHelpers(head);
         UI_OpenScene ui = head.gameObject.AddComponent<UI_OpenScene>();
         ui.vrInput = head.GetComponent<VRStandardAssets.Utils.VRInput>();
 
