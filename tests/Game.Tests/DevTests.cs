@@ -74,6 +74,7 @@ public class DevRulesTests
 
     static void Run(float seconds)
     {
+        Time.timeScale = 1; // another in-process test may have left the game paused
         for (int i = Mathf.RoundToInt(seconds / Program.Frame); i > 0; i--) Engine.Step(Program.Frame);
     }
 
