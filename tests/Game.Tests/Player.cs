@@ -38,8 +38,8 @@ public sealed class Player : IDisposable
         int at = output.IndexOf("> " + command + "\n", StringComparison.Ordinal);
         Assert.True(at >= 0, "no command " + command);
         string rest = output.Substring(at + command.Length + 3);
-        int next = rest.IndexOf("\n> ", StringComparison.Ordinal);
-        return next < 0 ? rest : rest.Substring(0, next + 1);
+        int next = ("\n" + rest).IndexOf("\n> ", StringComparison.Ordinal);
+        return next < 0 ? rest : rest.Substring(0, next);
     }
 
     /// <summary>The line `show` printed for an object (NAME, or NAME#N).</summary>
