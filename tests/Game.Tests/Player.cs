@@ -15,7 +15,13 @@ public sealed class Player : IDisposable
     public Player() { Directory.CreateDirectory(Dir); }
 
     /// <summary>Boots the example with the given options, types the commands and returns what it printed.</summary>
-    public string Play(string commands, params string[] args)
+    public string Play(string commands, params string[] args) => Play(commands, null, args);
+
+    /// <summary>
+    /// Plays in two turns, as a player who reads the screen: types the first commands, then what
+    /// <paramref name="then"/> makes of what they printed (a "wait 0" marks the turn).
+    /// </summary>
+    public string Play(string commands, Func<string, string> then, params string[] args)
     {
         var psi = new ProcessStartInfo("dotnet") { WorkingDirectory = Dir, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true };
         psi.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "example.dll"));
@@ -23,9 +29,18 @@ public sealed class Player : IDisposable
         psi.Environment["UNITY_PERSISTENT_DATA_PATH"] = Dir;
         using Process p = Process.Start(psi);
         var err = p.StandardError.ReadToEndAsync();
+        string output = "";
+        if (then != null)
+        {
+            p.StandardInput.Write(commands.Replace(";", "\n") + "\nwait 0\n");
+            p.StandardInput.Flush();
+            for (string line; (line = p.StandardOutput.ReadLine()) != null && line != "> wait 0";) output += line + "\n";
+            commands = then(output);
+            output += "> wait 0\n";
+        }
         p.StandardInput.Write(commands.Replace(";", "\n") + "\n");
         p.StandardInput.Close();
-        string output = p.StandardOutput.ReadToEnd();
+        output += p.StandardOutput.ReadToEnd();
         p.WaitForExit();
         Assert.DoesNotContain("exception:", output);
         Assert.Equal("", err.Result);
