@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using VRStandardAssets.Utils;
 using Xunit;
 
 /// <summary>
@@ -276,5 +279,37 @@ public class BattleTests
         string again = Player.After(output, "show");
         Assert.Equal("HealthText text=\"100\"", Player.Line(again, "HealthText"));
         Assert.Single(again.Split('\n'), l => l == "BattleBGM(Clone)");
+    }
+}
+
+[Collection("in-process")]
+public class BattleRulesTests
+{
+    [Fact]
+    public void HurtIsMultipliedForTheClassAndTheShellBlocksAllButWhatIgnoresIt()
+    {
+        Actors player = Engine.MakePrefab(() =>
+        {
+            GameObject head = new GameObject("Head");
+            VRUIIngame ui = head.AddComponent<VRUIIngame>();
+            Build.Set(ui, "m_HealthBar", Build.Image("HealthBar", head.transform, Vector3.zero));
+            Build.Set(ui, "m_HealthText", Build.Text("HealthText", head.transform, Vector3.zero));
+            GameContrl game = head.AddComponent<GameContrl>();
+            Build.Set(game, "uiIngame", ui);
+            typeof(GameContrl).GetField("_gameCrl", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, game);
+            InGameData.uiSoundManager = new GameObject("UISounds").AddComponent<UISoundManager>();
+            InGameData.uiSoundManager.sounds = Enum.GetNames(typeof(UISoundType)).Select(n => Build.Sound(n, null)).ToArray();
+            return new GameObject("Player").AddComponent<Actors>();
+        });
+        InGameData.hurtMultiply = 1.6f;
+        player.Hurt(10);
+        Assert.Equal(84, player._Health, 3);
+        ((float[])typeof(Actors).GetField("buffsTime", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(player))[(int)EActorBuffer.SHELL] = 1;
+        player.Hurt(10);
+        Assert.Equal(84, player._Health, 3);
+        player.Hurt(10, true);
+        Assert.Equal(68, player._Health, 3);
+        InGameData.hurtMultiply = 1;
+        InGameData.uiSoundManager = null;
     }
 }
