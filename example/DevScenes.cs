@@ -50,17 +50,5 @@ public static partial class Scenes
             item.skuName = Build.Text("Sku", go.transform, new Vector3(1, 0, 0));
             return go;
         });
-        // MeshTest's gem meshes and materials (one per EBLOCKTYPE); the battle's nets load it too.
-        Engine.RegisterPrefab("Config/GemConfig", () =>
-        {
-            GemConfig c = new GameObject("GemConfig").AddComponent<GemConfig>();
-            c.m_GemMats = Array.ConvertAll((EBLOCKTYPE[])Enum.GetValues(typeof(EBLOCKTYPE)), t => Build.Mat(t.ToString()));
-            c.m_FrameMesh = Build.Mesh("FrameMesh");
-            c.m_GemMesh = Build.Mesh("GemMesh");
-            c.m_GemSimpleMesh = Build.Mesh("GemSimpleMesh");
-            c.m_StoneMesh = Build.Mesh("StoneMesh");
-            c.m_FrameMat = Build.Mat("FrameMat");
-            return c.gameObject;
-        });
     }
 }
