@@ -8,7 +8,7 @@ using Xunit;
 public class HallTests
 {
     /// <summary>From the title into the hall, as a player does.</summary>
-    const string Enter = "look StartButton;click;wait 1;";
+    public const string Enter = "look StartButton;click;wait 1;";
 
     /// <summary>Page 0: level 1 passed with 6 stars, level 2 passed with 3, level 3 open with none, the
     /// rest locked; 9 stars, none spent; 3 refresh points; level 2 is the open one.</summary>
@@ -56,8 +56,7 @@ public class HallTests
         string o = p.Play(Enter + "swipe right;wait 0.1;swipe left;show LevelNum#1;show LockPanel#1;send PageDot#1 get_color;send PageDot#2 get_color;"
             + "wait 0.1;swipe left;look PrevButton;click;show LevelNum#1;send PageDot#1 get_color");
         Assert.Equal("sound: CLICK\nsound: CLICKFAIL\n", Player.After(o, "swipe right"));
-        string next = Player.After(o, "swipe left");
-        Assert.Equal("sound: CLICK\n", next);
+        Assert.Equal("sound: CLICK\n", Player.After(o, "swipe left"));
         Assert.Contains("LevelNum#1 text=\"Level 11\"", Player.After(o, "show LevelNum#1"));
         Assert.Contains("LockReason1", Player.After(o, "show LockPanel#1"));
         Assert.Contains("RGBA(0.000, 0.000, 0.000, 0.400)", Player.After(o, "send PageDot#1 get_color"));
@@ -133,9 +132,90 @@ public class HallTests
     {
         using var p = Hall();
         string o = p.Play("look StartButton;click;wait 0.3;swipe up;wait 0.5;show HallUI;swipe down;wait 0.1;swipe up;show HallUI;"
-            + "wait 1;swipe up;show HallUI;wait 1;look UpButton;click;show HallUI;wait 1;swipe up;wait 1;look DownButton;click;show HallUI");
+            + "wait 1;swipe up;show HallUI;wait 1;look UpButton;click;show HallUI;wait 1;swipe up;wait 1;look DownButton;click;show HallUI;"
+            + "send HallUI SetAnimState 0;show HallUI");
         string[] states = o.Split('\n').Where(l => l.StartsWith("HallUI")).ToArray();
         Assert.Equal(new[] { "HallUI anim(State=1)", "HallUI anim(State=2)", "HallUI anim(IsUp=False, State=1)",
-            "HallUI anim(IsUp=False, State=0)", "HallUI anim(IsUp=True, State=1)" }, states);
+            "HallUI anim(IsUp=False, State=0)", "HallUI anim(IsUp=True, State=1)", "HallUI anim(IsUp=True, State=0)" }, states);
+    }
+
+    [Fact]
+    public void TheFirstRunOpensHelpWhoseSwipesTurnPagesClampedAtBothEnds()
+    {
+        using var p = new Player();
+        string o = p.Play(Enter + "show HallUI;prefs;wait 1;swipe right;show HelpPanel;wait 0.1;swipe left;show HelpPanel;"
+            + "wait 0.1;swipe left;wait 0.1;swipe left;show HelpPanel;send HelpDot#1 get_color;send HelpDot#3 get_color", "--clear-data");
+        Assert.StartsWith("HallUI anim(State=2)\n", Player.After(o, "show HallUI"));
+        Assert.Contains("FirstRun = 1\n", o);
+        string[] pages = o.Split('\n').Where(l => l.Length == 7 && l.StartsWith("  Help")).ToArray();
+        Assert.Equal(new[] { "  Help0", "  Help1", "  Help2" }, pages);
+        Assert.Contains("RGBA(0.000, 0.000, 0.000, 0.400)", Player.After(o, "send HelpDot#1 get_color"));
+        Assert.Contains("RGBA(1.000, 1.000, 1.000, 1.000)", Player.After(o, "send HelpDot#3 get_color"));
+    }
+
+    [Fact]
+    public void TheStoreAddsNothingUnpaidAndHomeKeepsOneMusicAndOneSoundSet()
+    {
+        using var p = Hall();
+        string o = p.Play(Enter + "look BuyButton;click;show RefreshPoint;prefs;look HomeButton;click;wait 0.5;show");
+        Assert.Contains("RefreshPoint text=\"3\"", Player.After(o, "show RefreshPoint"));
+        Assert.Contains("RereshPoint = 3\n", Player.After(o, "prefs"));
+        Assert.Contains("scene: Main", Last(o, "click"));
+        string home = Last(o, "show");
+        Assert.Single(home.Split('\n'), l => l == "HallBGM(Clone)");
+        Assert.Single(home.Split('\n'), l => l == "UISounds(Clone)");
+        Assert.Contains("  StartButton layer=VRButton", home);
+    }
+
+    [Fact]
+    public void AtTheTopStageTheUpgradeButtonMakesWayAndNothingIsSpent()
+    {
+        using var p = Hall("BufferTimeLevel0 4;BufferNumLevel0 3");
+        string o = p.Play(Enter + "show BuffRow#1;send TimeNext#1 get_color;send Head UpGradeBuff 00;send Head UpGradeBuff 01;show LeftStar;prefs");
+        string row = Lines(Player.After(o, "show BuffRow#1"));
+        Assert.Contains("TimeNow#1 text=\"10'\"\nTimeNext#1 text=\"0'\"\nTimeArrow#1 fill=1.00\nTimeEnergy#1 fill=1.00\nTimeCost#1 text=\"x0\"\nTimeMax fill=1.00\n", row);
+        Assert.Contains("NumNow#1 text=\"4\"\nNumNext#1 text=\"0\"\nNumArrow#1 fill=1.00\nNumEnergy#1 fill=1.00\nNumCost#1 text=\"x0\"\nNumMax fill=1.00", row);
+        Assert.Contains("RGBA(1.000, 1.000, 1.000, 0.000)", Player.After(o, "send TimeNext#1 get_color"));
+        Assert.Contains("LeftStar text=\"9\"", Player.After(o, "show LeftStar"));
+        foreach (string line in new[] { "LeftStar = 9", "BufferTimeLevel0 = 4", "BufferNumLevel0 = 3" }) Assert.Contains(line + "\n", o);
+    }
+}
+
+[Collection("in-process")]
+public class HallInProcessTests
+{
+    [Fact]
+    public void TheSavedPageOpensAndAClickedSlotGoesToBattleWithItsLevelAndClass()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
+        var output = new StringWriter();
+        Engine.Output = output;
+        try
+        {
+            // Saved page 1 (ExPlayLevel 12 = page 1, slot 2); level 14 open with 6 stars.
+            PlayerPrefs.DeleteAll();
+            foreach ((string key, int value) in new[] { ("FirstRun", 1), ("ExPlayLevel", 12), ("Level13", 1), ("LevelStar13", 3), ("LevelStar213", 3) })
+                PlayerPrefs.SetInt(key, value);
+            if (!Engine.SceneNames.Contains("Main")) Scenes.Register();
+            Engine.Boot("Main");
+            Commands.Run("wait 0.5");
+            foreach (string c in HallTests.Enter.Split(';', StringSplitOptions.RemoveEmptyEntries)) Commands.Run(c);
+            Assert.Equal("Level 11", Commands.Find("LevelNum#1").GetComponent<Text>().text);
+            foreach (string c in "look Level#4;click;wait 0.5".Split(';')) Commands.Run(c);
+            Assert.Equal("Battle", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Equal(13, InGameData.curLevel);
+            Assert.Equal(MONSTERCLASS.HARD, InGameData.curMonsterClass);
+            Assert.DoesNotContain("exception:", output.ToString());
+        }
+        finally
+        {
+            foreach (GameObject root in Engine.Roots()) UnityEngine.Object.DestroyImmediate(root);
+            PlayerPrefs.DeleteAll();
+            Engine.Output = Console.Out;
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
+            Directory.Delete(dir, true);
+        }
     }
 }
