@@ -109,6 +109,7 @@ public class GameContrl : MonoBehaviour {
             DestroyImmediate(_gameCrl.gameObject);
         }
         _gameCrl = this;
+        InGameData.gameStau = GAMESTATU.SHOW;
         uiIngame = this.gameObject.GetComponent<VRUIIngame>();
         VRSettings.renderScale = 1.3f;
         CreateBGM();
