@@ -12,6 +12,10 @@ public static partial class Scenes
         // Booted straight into the battle (as a developer does), the title's sound set is not there yet.
         if (InGameData.uiSoundManager == null) UnityEngine.Object.Instantiate(Resources.Load("Sound/UISounds"));
 
+        // The sky EvnContrl turns.
+        RenderSettings.skybox = Build.Mat("Skybox");
+        Build.Obj("Environment").AddComponent<EvnContrl>();
+
         // The rig: Actors on the Player root, the shake animator, the buff effects, the head.
         GameObject rig = Build.Obj("Player");
         rig.tag = "Player";
@@ -27,6 +31,7 @@ public static partial class Scenes
         GameObject head = cam.gameObject;
         head.name = "Head";
         actor.mainCam = cam;
+        AddVrHelpers(cam);
         GameContrl game = head.AddComponent<GameContrl>();
         game.vrInput = head.GetComponent<VRInput>();
         game.playerActor = actor;
@@ -135,7 +140,7 @@ public static partial class Scenes
             GameObject go = new GameObject("MatchEffect");
             EffectColor effect = go.AddComponent<EffectColor>();
             effect.particles = new[] { Build.Obj("Sparks", go.transform).AddComponent<ParticleSystem>(), Build.Obj("Glow", go.transform).AddComponent<ParticleSystem>() };
-            effect.colors = Array.ConvertAll(Enum.GetNames(typeof(EBLOCKTYPE)), n => Color.white);
+            effect.colors = Array.ConvertAll((EBLOCKTYPE[])Enum.GetValues(typeof(EBLOCKTYPE)), t => new Color((int)t / 16f, 1, 1)); // a shade per gem colour
             return go;
         });
         Engine.RegisterPrefab("Sound/Crash", () => Build.Sound("Crash", null).gameObject);

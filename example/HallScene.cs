@@ -13,6 +13,7 @@ public static partial class Scenes
     {
         Camera head = Build.Head();
         head.name = "Head"; // one word, so that `send Head ...` reaches UI_Hall
+        AddVrHelpers(head);
         UI_Hall hall = head.gameObject.AddComponent<UI_Hall>();
         hall.vrInput = head.GetComponent<VRInput>();
 

@@ -125,6 +125,20 @@ public class DevRulesTests
     }
 
     [Fact]
+    public void TheBattleSkyTurnsAndAMatchColoursBothEffectsAsItsGems()
+    {
+        InGameData.curLevel = 0;
+        InGameData.curMonsterClass = MONSTERCLASS.EASY;
+        Boot("Battle");
+        Run(1);
+        Assert.Equal(1, RenderSettings.skybox.GetFloat("_Rotation"), 3);
+        foreach (string c in "send Actor StartBattle;look Slot#23;click;look Slot#24;click".Split(';')) Commands.Run(c);
+        EffectColor[] effects = Engine.Roots().Where(g => g.name == "MatchEffect(Clone)").Select(g => g.GetComponent<EffectColor>()).ToArray();
+        Assert.Equal(2, effects.Length);
+        Assert.All(effects.SelectMany(e => e.particles), ps => Assert.Equal(effects[0].colors[(int)EBLOCKTYPE.YELLOW], ps.startColor));
+    }
+
+    [Fact]
     public void MusicVolumeFollowsAFadeWithFadeBgmAndClearSelfDropsIt()
     {
         Boot("Main");
