@@ -42,12 +42,15 @@ public class FinishTests
     public void AnUnfinishedLevelShowsItsNoticeLosesAndAClickLetsASwipeGoBack()
     {
         using var p = Saved();
-        string o = p.Play(HallTests.Enter + "look Level#2;click;wait 1;show Panels;show Mark(Clone);swipe right;wait 1;click;swipe right;wait 1");
+        string o = p.Play(HallTests.Enter + "look Level#2;click;wait 1;show Panels;show Mark(Clone);swipe right;wait 1;click;swipe right;wait 1;"
+            + "wait 1;look Level#1;click;wait 1;swipe right;show PausePanel");
         Assert.Equal("Panels\n  PausePanel\n    UnfinishContent\n", Player.After(o, "show Panels"));
         Assert.Equal("Mark(Clone)\n", Player.After(o, "show Mark(Clone)"));
         Assert.DoesNotContain("Boss01", o);
         // LOSE: a swipe does nothing until a click.
         Assert.Equal("", Player.After(o, "swipe right"));
-        Assert.Contains("scene: LevelSelect", o.Substring(o.LastIndexOf("> swipe right")));
+        Assert.Contains("scene: LevelSelect", o.Substring(o.IndexOf("> click\n> swipe right")));
+        // The next battle starts in SHOW, not in the LOSE this one left: a right swipe in its intro pauses.
+        Assert.Equal("PausePanel\n  PauseContent\n", Player.After(o, "show PausePanel"));
     }
 }
