@@ -1198,7 +1198,7 @@ public class Net : MonoBehaviour
         emptyPlatSlots.Add(pos.parent);
         platSlots.Remove(pos.parent);
         pos.parent = emptyPlatSlots[0];
-        pos.parent.localPosition = Vector3.zero;
+        pos.localPosition = Vector3.zero;
         pos.localEulerAngles = Vector3.zero;
         platSlots.Add(emptyPlatSlots[0]);
         emptyPlatSlots.RemoveAt(0);
