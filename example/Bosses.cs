@@ -97,7 +97,11 @@ public static class Bosses
         blast = fx.transform;
 
         // Skills of each kind: their bullets come from the pool at their slots.
-        Transform bullet = Bullet<BulletBase>("Bullet").transform, missile = Bullet<BulletMissile>("Missile").transform;
+        Transform bullet = Bullet<BulletBase>("Bullet").transform;
+        BulletMissile homing = Bullet<BulletMissile>("Missile");
+        homing.speed = 6;
+        homing.GetComponent<PoolControl>().liveDuration = 4;
+        Transform missile = homing.transform;
         Transform gun = Build.Obj("Guns", actor.transform, 0, 6, -0.5f).transform;
         List<Transform> Guns(int n)
         {

@@ -16,7 +16,7 @@ public class BattleTests
     const string Intro = "send Actor StartBattle;show Boss01(Clone)";
 
     /// <summary>Gem numbers by colour, as `show` lists the slots ("Slot#N tag=COLOUR"); stones left out.</summary>
-    static Dictionary<string, List<int>> Colours(string shown) =>
+    internal static Dictionary<string, List<int>> Colours(string shown) =>
         shown.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("Slot#") && !l.EndsWith("STONE"))
             .GroupBy(l => l.Split("tag=")[1], l => int.Parse(l.Substring(5, l.IndexOf(' ') - 5)))
             .ToDictionary(g => g.Key, g => g.ToList());
@@ -24,14 +24,14 @@ public class BattleTests
     /// <summary>Every gem, ordered so that each two in a row share a colour.</summary>
     static List<int> Pairs(string shown) => Colours(shown).Values.SelectMany(g => g).ToList();
 
-    static string Click(IEnumerable<int> gems) => string.Join(";", gems.Select(n => "look Slot#" + n + ";click"));
+    internal static string Click(IEnumerable<int> gems) => string.Join(";", gems.Select(n => "look Slot#" + n + ";click"));
 
-    static void Save(Player p, string prefs) => File.WriteAllText(Path.Combine(p.Dir, "PlayerPrefs.txt"), prefs.Replace(";", "\n").Replace(" ", "\t"));
+    internal static void Save(Player p, string prefs) => File.WriteAllText(Path.Combine(p.Dir, "PlayerPrefs.txt"), prefs.Replace(";", "\n").Replace(" ", "\t"));
 
-    static int Count(string output, string line) => output.Split('\n').Count(l => l == line);
+    internal static int Count(string output, string line) => output.Split('\n').Count(l => l == line);
 
     /// <summary>What each such `send` printed, in order.</summary>
-    static string[] Results(string output, string method) =>
+    internal static string[] Results(string output, string method) =>
         output.Split('\n').Where(l => l.StartsWith(method + " = ")).Select(l => l.Substring(method.Length + 3)).ToArray();
 
     [Fact]
