@@ -171,7 +171,7 @@ public static class Bosses
         bomb.hitDistance = 2;
         bomb.waitTime = 1;
         bomb.GetComponent<PoolControl>().liveDuration = 5;
-        net.boomSkills = new[] { new SkillSpecialInfo { m_SkillNum = 41, m_SkillSlots = Guns(5), m_Bullet = bomb.transform } };
+        net.boomSkills = new[] { new SkillSpecialInfo { m_SkillNum = 41, m_SkillSlots = Guns(5), m_Bullet = bomb.transform, lifeTime = 6 } };
 
         net.decEffects = new[] { new Effectlife { thisObj = new GameObject("DecEffect").transform, slot = gun } };
         GameObject hurt = Build.Obj("HurtPoint", root.transform, 0, 0, -8);

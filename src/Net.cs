@@ -664,6 +664,8 @@ public class Net : MonoBehaviour
                         skillSpendTime = roundSkills[index].lifeTime;
                         break;
                     case ATTACKTYPE.BOOM:
+                        BoomAttack(index);
+                        skillSpendTime = boomSkills[index].lifeTime;
                         break;
                 }
 
