@@ -3,6 +3,8 @@
 // they load.
 using System;
 using UnityEngine;
+using UnityEngine.UI;
+using VRStandardAssets.Sonic;
 
 public static partial class Scenes
 {
@@ -23,6 +25,12 @@ public static partial class Scenes
         iap.iapStatu = Build.Text("IapStatus", canvas, new Vector3(0, 1.2f, 0));
         Build.GazeButton("CheckButton", canvas, new Vector3(-1, 0.6f, 0), iap.CheckEntitlement);
         Build.GazeButton("ProductsButton", canvas, new Vector3(1, 0.6f, 0), iap.RetrieveProducts);
+        // A gaze toggle whose listener takes the value: InteractToggle hands it true.
+        GameObject panelToggle = Build.Obj("PanelToggle", canvas, 0, 0.6f, 0);
+        Toggle toggle = panelToggle.AddComponent<Toggle>();
+        toggle.onValueChanged.AddListener(iap.ActiveItemPanel);
+        Build.Gaze(panelToggle);
+        panelToggle.AddComponent<InteractToggle>().togThis = toggle;
         iap.itemPanel = Build.Obj("ItemPanel", canvas, 0, -0.6f, 0).transform;
         Build.GazeButton("CloseButton", iap.itemPanel, new Vector3(0, -0.5f, 0), () => iap.ActiveItemPanel(false));
         iap.itemPanel.gameObject.SetActive(false);

@@ -34,6 +34,16 @@ public class DevTests
     }
 
     [Fact]
+    public void GazeToggleGivesItsListenerTrueLeavesIsOnAndDropsAClickWithin60ms()
+    {
+        using var p = new Player();
+        string o = p.Play("look PanelToggle;click;click;show ItemPanel;send PanelToggle get_isOn", "Test");
+        Assert.Single(o.Split('\n'), l => l == "sound: CLICK");
+        Assert.StartsWith("ItemPanel\n", Player.After(o, "show ItemPanel"));
+        Assert.Equal("get_isOn = False\n", Player.After(o, "send PanelToggle get_isOn"));
+    }
+
+    [Fact]
     public void ObjTestScenesSwapEvery20sKeepingTheFirstCameraRigAndDeviceManager()
     {
         using var p = new Player();
@@ -152,27 +162,6 @@ public class DevRulesTests
         bgm.ClearSelf();
         Assert.Null(InGameData.curBGM_Crl);
         Assert.True(bgm == null);
-    }
-
-    [Fact]
-    public void GazeToggleGivesItsListenersTrueLeavesIsOnAndDropsAClickWithin60ms()
-    {
-        Boot("Main");
-        GameObject go = new GameObject("Toggle");
-        go.SetActive(false);
-        Toggle toggle = go.AddComponent<Toggle>();
-        var got = new List<bool>();
-        toggle.onValueChanged.AddListener(got.Add);
-        VRInteractiveItem item = Build.Gaze(go);
-        go.AddComponent<InteractToggle>().togThis = toggle;
-        go.SetActive(true);
-        item.Click();
-        Run(Program.Frame);
-        item.Click();
-        Run(0.1f);
-        item.Click();
-        Assert.Equal(new[] { true, true }, got);
-        Assert.False(toggle.isOn);
     }
 
     [Fact]
