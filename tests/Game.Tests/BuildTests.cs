@@ -4,7 +4,17 @@ using Xunit;
 
 /// <summary>In-process tests of the project's own rules; they share static game state, so they run one at a time.</summary>
 [CollectionDefinition("in-process", DisableParallelization = true)]
-public class InProcess { }
+public class InProcess
+{
+    /// <summary>In-process tests keep their PlayerPrefs in a temporary folder of this test run.</summary>
+    [System.Runtime.CompilerServices.ModuleInitializer]
+    internal static void SaveInATemporaryFolder()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "game-test-" + System.Guid.NewGuid().ToString("N"));
+        System.Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
+        System.AppDomain.CurrentDomain.ProcessExit += (s, e) => { if (Directory.Exists(dir)) Directory.Delete(dir, true); };
+    }
+}
 
 [Collection("in-process")]
 public class BuildTests

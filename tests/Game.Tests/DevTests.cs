@@ -149,6 +149,23 @@ public class DevRulesTests
     }
 
     [Fact]
+    public void BattleEffectsFaceTheHeadAndTheLaserBeamsScroll()
+    {
+        InGameData.curLevel = 0;
+        InGameData.curMonsterClass = MONSTERCLASS.EASY;
+        Boot("Battle");
+        foreach (string c in "send Actor StartBattle;send Boss01(Clone) GetPlayerPlatform;send Actor SpawnSpecialBullet 1;wait 1.5".Split(';'))
+            Commands.Run(c);
+        Assert.NotEqual(Vector2.zero, Commands.Find("Beam").GetComponent<LineRenderer>().material.GetTextureOffset("_MainTex"));
+        Commands.Run("send Boss01(Clone) SmashPlat Platform#2");
+        Transform blast = PoolBoss.SpawnOutsidePool(Net.Instance.skills[0].m_Bullet.GetComponent<PoolControl>().recycleEffect, new Vector3(3, 2, 0), Quaternion.identity);
+        Run(2 * Program.Frame);
+        Transform head = Camera.main.transform;
+        foreach (Transform t in new[] { Commands.Find("Flash").transform, blast.Find("Glow") })
+            Assert.InRange(Vector3.Angle(t.forward, head.position - t.position), 0, 0.5f);
+    }
+
+    [Fact]
     public void MusicVolumeFollowsAFadeWithFadeBgmAndClearSelfDropsIt()
     {
         Boot("Main");

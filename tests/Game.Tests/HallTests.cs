@@ -187,9 +187,6 @@ public class HallInProcessTests
     [Fact]
     public void TheSavedPageOpensAndAClickedSlotGoesToBattleWithItsLevelAndClass()
     {
-        string dir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(dir);
-        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dir);
         var output = new StringWriter();
         Engine.Output = output;
         try
@@ -214,8 +211,6 @@ public class HallInProcessTests
             foreach (GameObject root in Engine.Roots()) UnityEngine.Object.DestroyImmediate(root);
             PlayerPrefs.DeleteAll();
             Engine.Output = Console.Out;
-            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", null);
-            Directory.Delete(dir, true);
         }
     }
 }
