@@ -21,6 +21,10 @@ public static partial class Scenes
         rig.tag = "Player";
         rig.layer = LayerMask.NameToLayer("Player");
         Actors actor = rig.AddComponent<Actors>();
+        // The body, feet to head: the head's gaze starts inside it, so it never picks the player.
+        SphereCollider body = rig.GetComponent<SphereCollider>();
+        body.center = new Vector3(0, 0.8f, 0);
+        body.radius = 0.85f;
         actor.statuLastTime = new[] { 5f, 5f, 5f };
         GameObject shake = Build.Obj("Shake", rig.transform);
         actor.actorAnim = shake.AddComponent<Animator>();

@@ -139,6 +139,8 @@ public class BattleTests
         // Jumps: #1, #2, then 18 of the 19 back and forth before the energy runs out.
         Assert.Equal(20, Count(output, "sound: TRANSPORT"));
         Assert.Equal(2, Count(output, "sound: SELFAIL"));
+        // Looking down at the platform stood on picks neither it nor the player.
+        Assert.DoesNotContain("sound: SELGEM", output);
         Assert.Equal("JumpEnergy fill=0.00", Player.After(output, "show JumpEnergy").Trim());
         Assert.Equal("(-6.1, 0.0, -5.1)", Results(output, "get_position")[2]);
     }
