@@ -39,6 +39,8 @@ public static class Commands
                     case "down": Input.Feed(axis: "Vertical", value: -1); break;
                     default: throw new ArgumentException("swipe left|right|up|down");
                 }
+                // The push, then a frame with the finger lifted, so that the next swipe is a new push.
+                Engine.Step(Program.Frame);
                 break;
             case "key":
                 Input.Feed(key: (KeyCode)Enum.Parse(typeof(KeyCode), arg, true));

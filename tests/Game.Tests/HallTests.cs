@@ -143,12 +143,12 @@ public class HallTests
     public void TheFirstRunOpensHelpWhoseSwipesTurnPagesClampedAtBothEnds()
     {
         using var p = new Player();
-        string o = p.Play(Enter + "show HallUI;prefs;wait 1;swipe right;show HelpPanel;wait 0.1;swipe left;show HelpPanel;"
-            + "wait 0.1;swipe left;wait 0.1;swipe left;show HelpPanel;send HelpDot#1 get_color;send HelpDot#3 get_color", "--clear-data");
+        string o = p.Play(Enter + "show HallUI;prefs;wait 1;swipe right;show HelpPanel;swipe left;swipe left;show HelpPanel;"
+            + "swipe left;show HelpPanel;send HelpDot#1 get_color;send HelpDot#3 get_color", "--clear-data");
         Assert.StartsWith("HallUI anim(State=2)\n", Player.After(o, "show HallUI"));
         Assert.Contains("FirstRun = 1\n", o);
         string[] pages = o.Split('\n').Where(l => l.Length == 7 && l.StartsWith("  Help")).ToArray();
-        Assert.Equal(new[] { "  Help0", "  Help1", "  Help2" }, pages);
+        Assert.Equal(new[] { "  Help0", "  Help2", "  Help2" }, pages);
         Assert.Contains("RGBA(0.000, 0.000, 0.000, 0.400)", Player.After(o, "send HelpDot#1 get_color"));
         Assert.Contains("RGBA(1.000, 1.000, 1.000, 1.000)", Player.After(o, "send HelpDot#3 get_color"));
     }
