@@ -49,7 +49,10 @@ public class BattleTests
         Assert.Equal("Slot#10 tag=STONE", Player.Line(shown, "Slot#10"));
         Assert.Equal("(0.0, 0.0, -8.0)", Results(output, "get_position")[0]);
         Assert.DoesNotContain("sound: SELGEM", output);
-        Assert.Equal("StartTitle", Player.Line(Player.After(output, "show HUD"), "StartTitle"));
+        string hud = Player.After(output, "show HUD");
+        Assert.Equal("StartTitle", Player.Line(hud, "StartTitle"));
+        // A new player has RECOVER open; SHELL and BUILD open at later levels.
+        Assert.Equal(new[] { "BuffLock1", "BuffLock2" }, hud.Split('\n').Select(l => l.Trim()).Where(l => l.StartsWith("BuffLock")));
         Assert.Equal("Crystal anim(Type=5)", Player.Line(shown, "Crystal"));
     }
 
