@@ -10,7 +10,8 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60;
+        [SerializeField] float m_FieldOfView = 60;
+        public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }
         public float nearClipPlane = 0.3f, farClipPlane = 1000;
         public RenderTexture targetTexture;
         public Color backgroundColor = Color.black;
@@ -108,7 +109,8 @@ namespace UnityEngine
     /// <summary>There is no sound device: Play writes "sound: NAME" to the host's output.</summary>
     public class AudioSource : Behaviour
     {
-        public float volume = 1;
+        [SerializeField] float m_Volume = 1;
+        public float volume { get => m_Volume; set => m_Volume = value; }
         public float pitch = 1;
         public bool loop;
         public bool playOnAwake = true;

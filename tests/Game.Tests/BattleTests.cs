@@ -208,8 +208,8 @@ public class BattleTests
         Save(p, "i MaxUnLockLevel 5");
         string collect = "send Player CollectGem YELLOW;";
         string output = p.Play("send Actor StartBattle;swipe up;wait 0.1;swipe left;show Player;" + collect
-            + "send Player CollectGem RED;send EnergyBar get_localScale;wait 4;show UISounds(Clone);wait 11;" + collect + collect + collect
-            + "send EnergyBar get_localScale;" + collect + "send EnergyBar get_localScale;show BuffNum2", "Battle");
+            + "send Player CollectGem RED;send EnergyBar get_localScale;wait 4;show UISounds(Clone);send Head get_fieldOfView;wait 11;" + collect + collect + collect
+            + "send EnergyBar get_localScale;" + collect + "send EnergyBar get_localScale;show BuffNum2;send Head get_fieldOfView", "Battle");
         string used = Player.After(output, "show Player");
         Assert.Equal("EnergyIcon anim(Type=2)", Player.Line(used, "EnergyIcon"));
         Assert.Contains("BuildEffect", used);
@@ -218,6 +218,7 @@ public class BattleTests
         Assert.Equal(1, Count(output, "sound: BUFFBUILD"));
         Assert.DoesNotContain("sound: BUFFBUILD_END", output.Substring(0, output.IndexOf("> show UISounds")));
         Assert.Equal(1, Count(output, "sound: BUFFBUILD_END"));
+        Assert.Equal(new[] { "80", "96" }, Results(output, "get_fieldOfView"));
         Assert.Equal(new[] { "(0.1, 1.0, 1.0)", "(0.9, 1.0, 1.0)", "(0.0, 1.0, 1.0)" }, Results(output, "get_localScale"));
         Assert.Equal("BuffNum2 text=\"1\"", Player.After(output, "show BuffNum2").Trim());
     }
