@@ -89,6 +89,7 @@ public static class Bosses
         // The recycle effect: a pooled sound that stops itself, with a glow facing the camera.
         GameObject fx = new GameObject("Blast");
         AudioSource boom = fx.AddComponent<AudioSource>();
+        boom.clip = new AudioClip { name = "Blast" };
         SoundControl sound = fx.AddComponent<SoundControl>();
         sound.thisAudio = boom;
         sound.lifeTime = 0.5f;

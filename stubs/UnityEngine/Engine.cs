@@ -146,6 +146,7 @@ namespace UnityEngine
         }
         internal static void Wake(Component c)
         {
+            if (c is AudioSource a && a.playOnAwake && a.enabled && a.clip != null) a.Play();
             if (!(c is MonoBehaviour mb) || mb.destroyed) return;
             if (!mb.awoken) { mb.awoken = true; Messages.Call(mb, "Awake", null, true); }
             if (mb.enabled && !mb.onEnabled && mb.gameObject.activeInHierarchy && !mb.destroyed) Enable(mb);

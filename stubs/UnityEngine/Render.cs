@@ -106,7 +106,7 @@ namespace UnityEngine
 
     public class AudioClip : Object { public float length = 1; }
 
-    /// <summary>There is no sound device: Play writes "sound: NAME" to the host's output.</summary>
+    /// <summary>There is no sound device: Play writes "sound: NAME" to the host's output (with a clip and playOnAwake, also on enable).</summary>
     public class AudioSource : Behaviour
     {
         [SerializeField] float m_Volume = 1;
