@@ -7,7 +7,7 @@ public static class PoolBoss
     static readonly Dictionary<Transform, List<Transform>> idle = new Dictionary<Transform, List<Transform>>();
     static readonly Dictionary<Transform, Transform> prefabOf = new Dictionary<Transform, Transform>();
 
-    /// <summary>A despawned clone of the prefab, active again at the pose, or a new clone.</summary>
+    /// <summary>A despawned clone of the prefab, active again at the pose outside any parent, or a new clone.</summary>
     public static Transform SpawnOutsidePool(Transform prefab, Vector3 position, Quaternion rotation)
     {
         if (prefab == null) return null;
@@ -18,6 +18,7 @@ public static class PoolBoss
             {
                 Transform t = list[0];
                 list.RemoveAt(0);
+                t.parent = null;
                 t.position = position;
                 t.rotation = rotation;
                 t.gameObject.SetActive(true);

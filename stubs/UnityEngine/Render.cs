@@ -72,10 +72,21 @@ namespace UnityEngine
     {
         [SerializeField] bool m_Enabled = true;
         [SerializeField] Material m_Material;
+        bool m_Owned;
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public Material material { get => m_Material; set => m_Material = value; }
-        public Material sharedMaterial { get => m_Material; set => m_Material = value; }
-        public Material[] materials { get => m_Material == null ? new Material[0] : new[] { m_Material }; set => m_Material = value.FirstOrDefault(); }
+        /// <summary>As in Unity, the first read gives this renderer its own copy of the material.</summary>
+        public Material material
+        {
+            get
+            {
+                if (!m_Owned && m_Material != null) m_Material = new Material(m_Material) { name = m_Material.name + " (Instance)" };
+                m_Owned = true;
+                return m_Material;
+            }
+            set { m_Material = value; m_Owned = false; }
+        }
+        public Material sharedMaterial { get => m_Material; set { m_Material = value; m_Owned = false; } }
+        public Material[] materials { get => material == null ? new Material[0] : new[] { material }; set => material = value.FirstOrDefault(); }
     }
     public class MeshRenderer : Renderer { }
     public class SkinnedMeshRenderer : Renderer { }

@@ -115,7 +115,7 @@ public class DevRulesTests
         {
             Assert.Equal(new Vector3(3 * i, 0, 0), cubes[i].transform.position);
             Assert.Same(new[] { cfg.m_FrameMesh, cfg.m_GemMesh, cfg.m_StoneMesh }[i % 3], cubes[i].GetComponent<MeshFilter>().mesh);
-            Assert.Same(cfg.m_GemMats[i % 3], cubes[i].GetComponent<MeshRenderer>().material);
+            Assert.Same(cfg.m_GemMats[i % 3], cubes[i].GetComponent<MeshRenderer>().sharedMaterial);
         }
         FloatTest f = Object.FindObjectOfType<FloatTest>();
         float before = f.timeTest;
