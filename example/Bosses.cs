@@ -1,6 +1,7 @@
 // The bosses LevelInfo names: Net prefabs made by Boss() from a gem layout, with every field Net
 // reads. The boss stands at the origin (GameContrl instantiates it there); the player point and the
-// platforms lie on an arc in front of it, facing it; the gems hang on a 6-wide grid on its body.
+// platforms lie on an arc in front of it (at -z), facing it; its "Actor" is turned to face them
+// (its forward, +z local, is the boss's facing), and the gems hang on a 6-wide grid on its body.
 // Boss04 (level index 3) adds the moving parts, their behaviour trees and the minions.
 using System.Collections.Generic;
 using NodeCanvas.BehaviourTrees;
@@ -43,6 +44,7 @@ public static class Bosses
         GameObject root = new GameObject(name);
         Net net = root.AddComponent<Net>();
         GameObject actor = Build.Obj("Actor", root.transform);
+        actor.transform.localRotation = Quaternion.Euler(0, 180, 0);
         net.animCrl = actor.AddComponent<Animator>();
         EnableAi ai = actor.AddComponent<EnableAi>();
         ai.actorNet = net;
@@ -67,7 +69,7 @@ public static class Bosses
             net.sections[s] = Build.Obj("Section" + s, actor.transform).transform;
             Gems(net.sections[s], sections[s]);
             net.sectionParts[s] = new SectionParts { parts = new[] { Build.Obj("Part" + s, net.sections[s]).transform } };
-            secGuns[s] = Build.Obj("Gun" + s, net.sections[s], (s - 0.5f) * 4, 5, -0.5f).transform;
+            secGuns[s] = Build.Obj("Gun" + s, net.sections[s], (s - 0.5f) * 4, 5, 0.5f).transform;
         }
         Gems(Build.Obj("Body", actor.transform).transform, body);
         net.slotMeshes = slots.ToArray();
@@ -103,7 +105,7 @@ public static class Bosses
         homing.speed = 6;
         homing.GetComponent<PoolControl>().liveDuration = 4;
         Transform missile = homing.transform;
-        Transform gun = Build.Obj("Guns", actor.transform, 0, 6, -0.5f).transform;
+        Transform gun = Build.Obj("Guns", actor.transform, 0, 6, 0.5f).transform;
         List<Transform> Guns(int n)
         {
             var list = new List<Transform>();
@@ -116,7 +118,8 @@ public static class Bosses
             new SkillBaseInfo { m_SkillNum = 2, m_SectionIndex = new List<int> { 0 }, m_SecSlots = new List<Transform> { secGuns[0] }, m_Bullet = missile, lifeTime = 4 },
         };
 
-        // A laser at the current platform, a cone sweep just before the player point, a dart at the temp position.
+        // A laser at the current platform, a cone sweep just before the player point, and a dart that
+        // flies straight along the boss's facing to the temp position (the boss turns to it first).
         BulletPlatRay laser = Bullet<BulletPlatRay>("Laser", false);
         laser.targetType = BulletBase.ETargetType.CURPLAT;
         laser.hitDistance = 12;
@@ -141,7 +144,7 @@ public static class Bosses
             new SkillSpecialInfo { m_SkillNum = 11, m_SkillSlots = Guns(3), m_Bullet = missile },
             new SkillSpecialInfo { m_SkillNum = 12, m_SkillSlots = Guns(1), m_Bullet = laser.transform, lifeTime = 4 },
             new SkillSpecialInfo { m_SkillNum = 13, m_SkillSlots = new List<Transform> { Slot("SweepSlot", actor.transform, 0, 1, 6) }, m_Bullet = sweep },
-            new SkillSpecialInfo { m_SkillNum = 14, m_SkillSlots = new List<Transform> { Slot("DartSlot", actor.transform, 0, 1, 0) }, m_Bullet = dart.transform },
+            new SkillSpecialInfo { m_SkillNum = 14, m_SkillSlots = new List<Transform> { Slot("DartSlot", actor.transform, 0, 1, 4) }, m_Bullet = dart.transform },
         };
 
         // The platform attacks throw a status: fire, ice, mud.
@@ -165,16 +168,19 @@ public static class Bosses
             new skillroundinfo { m_Skillnum = 32, m_SkillSlots = Guns(2), m_Bullet = bullet, slotParent = true },
         };
 
-        // Bombs onto the platforms, one per slot, landing on the arc in its order from the player's.
+        // Bombs onto some of the platforms, one per slot (fewer slots than platforms, so some may be
+        // smashed), landing on the arc in its order from the player's.
         BulletDelayBoom bomb = Bullet<BulletDelayBoom>("Boom");
         bomb.yOffsetValue = new AnimationCurve();
         bomb.anim = bomb.gameObject.AddComponent<Animator>();
         bomb.hitDistance = 2;
         bomb.waitTime = 1;
         bomb.GetComponent<PoolControl>().liveDuration = 5;
-        net.boomSkills = new[] { new SkillSpecialInfo { m_SkillNum = 41, m_SkillSlots = Guns(5), m_Bullet = bomb.transform, lifeTime = 6 } };
+        net.boomSkills = new[] { new SkillSpecialInfo { m_SkillNum = 41, m_SkillSlots = Guns(3), m_Bullet = bomb.transform, lifeTime = 6 } };
 
-        net.decEffects = new[] { new Effectlife { thisObj = new GameObject("DecEffect").transform, slot = gun } };
+        GameObject dec = new GameObject("DecEffect");
+        Pooled(dec, 1);
+        net.decEffects = new[] { new Effectlife { thisObj = dec.transform, slot = gun } };
         GameObject hurt = Build.Obj("HurtPoint", root.transform, 0, 0, -8);
         hurt.AddComponent<SkillAttack>();
         hurt.SetActive(false);
@@ -194,7 +200,7 @@ public static class Bosses
         {
             new[] { "RANDOM", "RANDOM", "RANDOM", "RANDOM" },
             new[] { "RANDOM", "RANDOM", "RANDOM", "RANDOM", "STONE" },
-        }, Tags(8, "BLUE", "BLUE"), EBLOCKTYPE.BLUE, new[] { EBLOCKTYPE.RED, EBLOCKTYPE.GREEN, EBLOCKTYPE.YELLOW, EBLOCKTYPE.BLACK });
+        }, Tags(8, "BLUE", "BLUE"), EBLOCKTYPE.BLUE, new[] { EBLOCKTYPE.RED, EBLOCKTYPE.GREEN, EBLOCKTYPE.BLUE, EBLOCKTYPE.BLACK });
         net.needTransPlat = true;
         net.needSectionAnim = false;
         net.bulletSpeedMult = 1.5f;
@@ -215,8 +221,8 @@ public static class Bosses
         AttackPairs pairs = net.sectionParts[1].parts[0].gameObject.AddComponent<AttackPairs>();
         pairs.pairInfo = new[]
         {
-            new PairAttackInfo { atTrans = Build.Obj("PairLaser", actor, -3, 2, -1).transform, attackIndex = 1 },
-            new PairAttackInfo { atTrans = Build.Obj("PairDart", actor, 3, 2, -1).transform, attackIndex = 3 },
+            new PairAttackInfo { atTrans = Build.Obj("PairLaser", actor, -3, 2, 1).transform, attackIndex = 1 },
+            new PairAttackInfo { atTrans = Build.Obj("PairDart", actor, 3, 2, 1).transform, attackIndex = 3 },
         };
 
         // Rings spinning about Y, Z and X; the first is still until the AI sets it going.
@@ -233,7 +239,7 @@ public static class Bosses
         eyes.parts = new[] { Build.Obj("Eye", eyes.transform, -1, 0, 0).transform, Build.Obj("Eye", eyes.transform, 1, 0, 0).transform };
 
         // Three claws; the array attack picks some, and any claw's event fires their special skills.
-        RadAnimArrayAtk claws = Build.Obj("Claws", actor, 0, 2, -1).AddComponent<RadAnimArrayAtk>();
+        RadAnimArrayAtk claws = Build.Obj("Claws", actor, 0, 2, 1).AddComponent<RadAnimArrayAtk>();
         claws.net = net;
         claws.animArry = new Animator[3];
         for (int i = 0; i < 3; i++)
@@ -244,7 +250,7 @@ public static class Bosses
         }
 
         // The hive: two carriers (type 0) or one bomber (type 1) at its slots, tagged with the type.
-        SubFactory hive = Build.Obj("Hive", actor, 0, 2, -2).AddComponent<SubFactory>();
+        SubFactory hive = Build.Obj("Hive", actor, 0, 2, 2).AddComponent<SubFactory>();
         hive.anim = net.animCrl;
         hive.subMonsterType = new[]
         {
@@ -258,7 +264,7 @@ public static class Bosses
     }
 
     /// <summary>
-    /// A minion: SubNet with its own gems named "SSlot" (and a stone), pooled without a timer. The
+    /// A minion: SubNet with its own gems named "SSlot" in colours 10-13 (and a stone), pooled without a timer. The
     /// carrier throws a bomb (SubBullet) at InGameData.tempPos; the bomber chases the player.
     /// </summary>
     static Transform Minion(string name, int gems)
@@ -266,6 +272,7 @@ public static class Bosses
         GameObject go = new GameObject(name);
         SubNet sub = go.AddComponent<SubNet>();
         Pooled(go, 3).autoRecycle = false;
+        sub.colorNumLimit = 4;
         go.GetComponent<PoolControl>().recycleEffect = blast;
         var slots = new List<MeshFilter>();
         for (int i = 0; i <= gems; i++) slots.Add(Gem("SSlot", go.transform, new Vector3(i * 0.6f - gems * 0.3f, 0, 0), i == gems ? "STONE" : "RANDOM"));
@@ -293,11 +300,11 @@ public static class Bosses
         return slot.AddComponent<MeshFilter>();
     }
 
-    /// <summary>A slot at an angle on a circle round the boss, facing out: <paramref name="radius"/> out, <paramref name="y"/> up, moved along by <paramref name="x"/>.</summary>
+    /// <summary>A slot at an angle from the Actor's forward, facing out: <paramref name="radius"/> out, <paramref name="y"/> up, moved along by <paramref name="x"/>.</summary>
     static Transform Slot(string name, Transform parent, float angle, float y, float radius, float x = 0)
     {
-        Transform t = Build.Obj(name, parent, Quaternion.Euler(0, angle, 0) * new Vector3(x, y, -radius)).transform;
-        t.localRotation = Quaternion.Euler(0, angle + 180, 0);
+        Transform t = Build.Obj(name, parent, Quaternion.Euler(0, angle, 0) * new Vector3(x, y, radius)).transform;
+        t.localRotation = Quaternion.Euler(0, angle, 0);
         return t;
     }
 
