@@ -178,9 +178,7 @@ public static class Bosses
         bomb.GetComponent<PoolControl>().liveDuration = 5;
         net.boomSkills = new[] { new SkillSpecialInfo { m_SkillNum = 41, m_SkillSlots = Guns(3), m_Bullet = bomb.transform, lifeTime = 6 } };
 
-        GameObject dec = new GameObject("DecEffect");
-        Pooled(dec, 1);
-        net.decEffects = new[] { new Effectlife { thisObj = dec.transform, slot = gun } };
+        net.decEffects = new[] { new Effectlife { thisObj = Pooled(new GameObject("DecEffect"), 1).transform, slot = gun } };
         GameObject hurt = Build.Obj("HurtPoint", root.transform, 0, 0, -8);
         hurt.AddComponent<SkillAttack>();
         hurt.SetActive(false);
@@ -264,8 +262,8 @@ public static class Bosses
     }
 
     /// <summary>
-    /// A minion: SubNet with its own gems named "SSlot" in colours 10-13 (and a stone), pooled without a timer. The
-    /// carrier throws a bomb (SubBullet) at InGameData.tempPos; the bomber chases the player.
+    /// A minion: SubNet with its own gems named "SSlot" in colours 10-13 (and a stone), pooled without
+    /// a timer. The carrier throws a bomb (SubBullet) at InGameData.tempPos; the bomber chases the player.
     /// </summary>
     static Transform Minion(string name, int gems)
     {
