@@ -26,8 +26,6 @@ public class BattleTests
 
     internal static string Click(IEnumerable<int> gems) => string.Join(";", gems.Select(n => "look Slot#" + n + ";click"));
 
-    internal static void Save(Player p, string prefs) => File.WriteAllText(Path.Combine(p.Dir, "PlayerPrefs.txt"), prefs.Replace(";", "\n").Replace(" ", "\t"));
-
     internal static int Count(string output, string line) => output.Split('\n').Count(l => l == line);
 
     /// <summary>What each such `send` printed, in order.</summary>
@@ -185,7 +183,7 @@ public class BattleTests
     public void ShellBlocksDamageClearsTheBurnAndReappliesThePlatformsStatusWhenItEnds()
     {
         using var p = new Player();
-        Save(p, "i MaxUnLockLevel 3");
+        p.Save("i MaxUnLockLevel 3");
         string output = p.Play("send Actor StartBattle;show HUD;swipe up;send EnergyIcon GetInteger Type;wait 0.1;swipe down;send EnergyIcon GetInteger Type;"
             + "wait 0.1;swipe down;send PlayerPoint SetPlatStatu FIRE 30;wait 0.1;swipe left;show Player;send Player Hurt 30;wait 3;send HealthText get_text;"
             + "wait 1.2;show Player;wait 2.6;send HealthText get_text", "Battle");
@@ -205,7 +203,7 @@ public class BattleTests
     public void BuildSlowsTimeAndChargesOneAGemWhileItLastsTwoAfterAndDropsTheOvershoot()
     {
         using var p = new Player();
-        Save(p, "i MaxUnLockLevel 5");
+        p.Save("i MaxUnLockLevel 5");
         string collect = "send Player CollectGem YELLOW;";
         string output = p.Play("send Actor StartBattle;swipe up;wait 0.1;swipe left;show Player;" + collect
             + "send Player CollectGem RED;send EnergyBar get_localScale;wait 4;show UISounds(Clone);send Head get_fieldOfView;wait 11;" + collect + collect + collect
@@ -258,13 +256,13 @@ public class BattleTests
     public void StarsAreAddedOnlyWhenTheBestIsBeatenAndAWinOpensOneLevel()
     {
         using var best = new Player();
-        Save(best, "i LevelStar0 3;i TotalStar 5;i LeftStar 1;i RereshPoint 4;i MaxUnLockLevel 0;i Level0 2");
+        best.Save("i LevelStar0 3;i TotalStar 5;i LeftStar 1;i RereshPoint 4;i MaxUnLockLevel 0;i Level0 2");
         string kept = Player.After(Win(best, "prefs"), "prefs");
         foreach (string line in new[] { "LevelStar0 = 3", "TotalStar = 5", "LeftStar = 1", "RereshPoint = 6", "MaxUnLockLevel = 0" })
             Assert.Contains(line + "\n", kept);
 
         using var beaten = new Player();
-        Save(beaten, "i LevelStar0 1;i TotalStar 10;i LeftStar 3;i MaxUnLockLevel 1;i Level0 2;i Level1 2");
+        beaten.Save("i LevelStar0 1;i TotalStar 10;i LeftStar 3;i MaxUnLockLevel 1;i Level0 2;i Level1 2");
         string raised = Player.After(Win(beaten, "prefs"), "prefs");
         foreach (string line in new[] { "LevelStar0 = 2", "TotalStar = 11", "LeftStar = 4", "MaxUnLockLevel = 2", "Level2 = 1", "Buffer1 = 1" })
             Assert.Contains(line + "\n", raised);

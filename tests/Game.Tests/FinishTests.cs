@@ -9,7 +9,7 @@ public class FinishTests
     static Player Saved()
     {
         var p = new Player();
-        File.WriteAllText(Path.Combine(p.Dir, "PlayerPrefs.txt"), "i\tFirstRun\t1\ni\tTotalStar\t3\ni\tMaxUnLockLevel\t1\ni\tLevel0\t2\ni\tLevelStar0\t3\ni\tLevel1\t1\n");
+        p.Save("i FirstRun 1;i TotalStar 3;i MaxUnLockLevel 1;i Level0 2;i LevelStar0 3;i Level1 1");
         return p;
     }
 

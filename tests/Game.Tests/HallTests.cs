@@ -17,8 +17,7 @@ public class HallTests
     public static Player Hall(string extra = "")
     {
         var p = new Player();
-        File.WriteAllLines(Path.Combine(p.Dir, "PlayerPrefs.txt"),
-            (Save + ";" + extra).Split(';', StringSplitOptions.RemoveEmptyEntries).Select(kv => "i\t" + kv.Replace(' ', '\t')));
+        p.Save(string.Join(";", (Save + ";" + extra).Split(';', StringSplitOptions.RemoveEmptyEntries).Select(kv => "i " + kv)));
         return p;
     }
 

@@ -14,6 +14,9 @@ public sealed class Player : IDisposable
 
     public Player() { Directory.CreateDirectory(Dir); }
 
+    /// <summary>Writes the save the game starts from: "i KEY NUMBER;s KEY TEXT;...", as the PlayerPrefs stand-in keeps it.</summary>
+    public void Save(string prefs) => File.WriteAllText(Path.Combine(Dir, "PlayerPrefs.txt"), prefs.Replace(";", "\n").Replace(" ", "\t") + "\n");
+
     /// <summary>Boots the example with the given options, types the commands and returns what it printed.</summary>
     public string Play(string commands, params string[] args) => Play(commands, null, args);
 

@@ -32,7 +32,7 @@ public class StartTests
     public void ExistingKeysAreKeptAndTheSavedLanguageApplies()
     {
         using var p = new Player();
-        File.WriteAllText(Path.Combine(p.Dir, "PlayerPrefs.txt"), "i\tTotalStar\t7\ns\tLevelLanguage\tCN\n");
+        p.Save("i TotalStar 7;s LevelLanguage CN");
         string output = p.Play("show TitleCanvas;prefs");
         Assert.Contains("TotalStar = 7\n", output);
         Assert.Contains("Level0 = 1\n", output);
