@@ -10,8 +10,7 @@ namespace Oculus.Platform
 {
     public static class Core
     {
-        public static bool IsInitialized { get; private set; }
-        public static void Initialize(string appId) { IsInitialized = true; }
+        public static void Initialize(string appId) { }
     }
 
     public class Message
@@ -48,7 +47,6 @@ namespace Oculus.Platform
             if (catalogue == null) return new Request(new Message(new Error(1, 0, "no store: products unavailable"), null));
             return new Request(new Message(null, new ProductList(catalogue.FindAll(p => Array.IndexOf(skus, p.Sku) >= 0 || skus.Length == 0))));
         }
-        public static Request LaunchCheckoutFlow(string sku) => CAPI.Checkout(sku);
     }
 
     public static class CAPI

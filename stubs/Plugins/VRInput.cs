@@ -56,7 +56,6 @@ namespace VRStandardAssets.Utils
         public VRInput m_VrInput;
 
         VRInteractiveItem current;
-        public VRInteractiveItem CurrentInteractible => current;
 
         void OnEnable() { if (m_VrInput != null) m_VrInput.OnClick += HandleClick; }
         void OnDisable() { if (m_VrInput != null) m_VrInput.OnClick -= HandleClick; }

@@ -37,7 +37,7 @@ namespace UnityEngine
         static GameObject CloneTree(GameObject src, Transform parent, Dictionary<Object, Object> map)
         {
             var go = new GameObject(src.name) { tag = src.tag, layer = src.layer, m_Active = src.m_Active };
-            if (src.transform is RectTransform srt) ((RectTransform)Engine.UseRectTransform(go)).sizeDelta = srt.sizeDelta;
+            if (src.transform is RectTransform) Engine.UseRectTransform(go);
             Transform t = go.transform;
             t.m_LocalPosition = src.transform.m_LocalPosition;
             t.m_LocalRotation = src.transform.m_LocalRotation;
@@ -199,15 +199,6 @@ namespace UnityEngine
         }
     }
 
-    public static class JsonUtility
-    {
-        public static void FromJsonOverwrite(string json, object target)
-        {
-            using JsonDocument doc = JsonDocument.Parse(json);
-            Serializer.Fill(target, doc.RootElement);
-        }
-    }
-
     public static class PlayerPrefs
     {
         static Dictionary<string, object> values;
@@ -224,29 +215,25 @@ namespace UnityEngine
                     {
                         string[] p = line.Split('\t');
                         if (p.Length < 3) continue;
-                        values[p[1]] = p[0] == "i" ? int.Parse(p[2]) : p[0] == "f" ? float.Parse(p[2], CultureInfo.InvariantCulture) : (object)p[2];
+                        values[p[1]] = p[0] == "i" ? int.Parse(p[2]) : (object)p[2];
                     }
                 return values;
             }
         }
         static void Set(string key, object v) { Values[key] = v; Save(); }
         public static void SetInt(string key, int v) => Set(key, v);
-        public static void SetFloat(string key, float v) => Set(key, v);
         public static void SetString(string key, string v) => Set(key, v);
         public static int GetInt(string key) => GetInt(key, 0);
         public static int GetInt(string key, int def) => Values.TryGetValue(key, out object v) && v is int i ? i : def;
-        public static float GetFloat(string key) => GetFloat(key, 0);
-        public static float GetFloat(string key, float def) => Values.TryGetValue(key, out object v) && v is float f ? f : def;
         public static string GetString(string key) => GetString(key, "");
         public static string GetString(string key, string def) => Values.TryGetValue(key, out object v) && v is string s ? s : def;
         public static bool HasKey(string key) => Values.ContainsKey(key);
-        public static void DeleteKey(string key) { Values.Remove(key); Save(); }
         public static void DeleteAll() { Values.Clear(); Save(); }
         public static void Save()
         {
             Directory.CreateDirectory(Path.GetDirectoryName(File));
             System.IO.File.WriteAllLines(File, Values.Select(kv =>
-                (kv.Value is int ? "i" : kv.Value is float ? "f" : "s") + "\t" + kv.Key + "\t" + Convert.ToString(kv.Value, CultureInfo.InvariantCulture)));
+                (kv.Value is int ? "i" : "s") + "\t" + kv.Key + "\t" + Convert.ToString(kv.Value, CultureInfo.InvariantCulture)));
         }
         /// <summary>Every key and value, in key order (for the host's "prefs").</summary>
         public static IEnumerable<KeyValuePair<string, object>> All() => Values.OrderBy(kv => kv.Key, StringComparer.Ordinal);
@@ -270,17 +257,9 @@ namespace UnityEngine
         internal static void EndFrame() { buttons.Clear(); keys.Clear(); mouse.Clear(); axes.Clear(); }
 
         public static bool GetButtonDown(string name) => buttons.Contains(name);
-        public static bool GetButton(string name) => buttons.Contains(name);
-        public static bool GetButtonUp(string name) => false;
         public static bool GetMouseButtonDown(int b) => mouse.Contains(b);
-        public static bool GetMouseButton(int b) => mouse.Contains(b);
-        public static bool GetMouseButtonUp(int b) => false;
         public static bool GetKeyDown(KeyCode k) => keys.Contains(k);
-        public static bool GetKey(KeyCode k) => keys.Contains(k);
-        public static bool GetKeyUp(KeyCode k) => false;
         public static float GetAxis(string name) => axes.TryGetValue(name, out float v) ? v : 0;
-        public static float GetAxisRaw(string name) => GetAxis(name);
-        public static Vector3 mousePosition => Vector3.zero;
     }
 
     public enum KeyCode

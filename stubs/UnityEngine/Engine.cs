@@ -238,9 +238,6 @@ namespace UnityEngine
             }
         }
         internal static void QueueInvoke(MonoBehaviour mb, string method, float delay) => invokes.Add((mb, method, Time.time + delay));
-        internal static void CancelInvokes(MonoBehaviour mb, string method) =>
-            invokes.RemoveAll(i => ReferenceEquals(i.mb, mb) && (method == null || i.method == method));
-        internal static bool IsInvoking(MonoBehaviour mb, string method) => invokes.Any(i => ReferenceEquals(i.mb, mb) && i.method == method);
 
         // ---- Instantiate ----
         internal static T Deferred<T>(Func<T> make, out List<GameObject> made)
@@ -260,19 +257,12 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; private set; }
-        public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
-        public static float realtimeSinceStartup => unscaledTime;
         public static float timeSinceLevelLoad { get; internal set; }
         public static float timeScale { get; set; } = 1;
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static int frameCount { get; private set; }
         internal static void Advance(float dt)
         {
-            frameCount++;
-            unscaledDeltaTime = dt;
-            unscaledTime += dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
             timeSinceLevelLoad += deltaTime;
@@ -282,14 +272,10 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Engine.Output.WriteLine(message);
-        public static void LogWarning(object message) => Engine.Output.WriteLine(message);
         public static void LogError(object message) => Engine.Output.WriteLine("error: " + message);
         public static void LogException(Exception e) => Engine.Output.WriteLine("exception: " + e);
-        public static void DrawLine(Vector3 a, Vector3 b, Color c) { }
-        public static void DrawRay(Vector3 a, Vector3 d, Color c) { }
     }
 
-    public enum RuntimePlatform { WindowsEditor = 7, OSXEditor = 0, LinuxEditor = 16, Android = 11, WindowsPlayer = 2 }
 
     public static class Application
     {
@@ -299,21 +285,14 @@ namespace UnityEngine
         public static string persistentDataPath =>
             Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH") is string p && p != ""
                 ? p : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity-standin");
-        public static RuntimePlatform platform => RuntimePlatform.LinuxEditor;
-        public static bool isEditor => true;
-        public static bool isPlaying => true;
-        public static int targetFrameRate { get; set; } = 60;
-        public static void Quit() { }
     }
 
     public static class Screen
     {
         public static int width => 1280;
         public static int height => 720;
-        public static int sleepTimeout { get; set; }
     }
 
-    public static class SleepTimeout { public const int NeverSleep = -1; public const int SystemSetting = -2; }
 }
 
 namespace UnityEngine.SceneManagement
@@ -323,16 +302,13 @@ namespace UnityEngine.SceneManagement
         internal int index;
         public string name => Engine.SceneName(index);
         public int buildIndex => index;
-        public bool IsValid() => index >= 0;
     }
 
-    public enum LoadSceneMode { Single, Additive }
 
     public static class SceneManager
     {
         public static void LoadScene(string name) => Engine.RequestLoad(Engine.SceneIndex(name));
         public static void LoadScene(int index) => Engine.RequestLoad(index);
         public static Scene GetActiveScene() => new Scene { index = Engine.sceneIndex };
-        public static int sceneCountInBuildSettings => Engine.SceneNames.Count;
     }
 }

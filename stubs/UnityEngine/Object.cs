@@ -37,7 +37,6 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public override bool Equals(object o) => o is Object u ? this == u : o == null && !Alive(this);
         public override int GetHashCode() => base.GetHashCode();
-        public int GetInstanceID() => base.GetHashCode();
         public override string ToString() => name + " (" + GetType().Name + ")";
 
         public static Object Instantiate(Object original) => Instantiate<Object>(original);
@@ -74,7 +73,6 @@ namespace UnityEngine
     }
 
     public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public sealed class GameObject : Object
     {
@@ -97,8 +95,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public bool activeSelf => m_Active;
         public bool activeInHierarchy => m_Active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public bool isStatic { get; set; }
-        public bool CompareTag(string t) => tag == t;
         internal bool live => sceneHandle != 0 && !destroyed && !Engine.IsPending(this);
 
         public void SetActive(bool value)
@@ -134,9 +130,7 @@ namespace UnityEngine
             return null;
         }
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public Component GetComponent(string type) => components.FirstOrDefault(c => c.GetType().Name == type && !c.destroyed);
         public T[] GetComponents<T>() => components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
-        public T GetComponentInChildren<T>() => GetComponentsInChildren<T>().FirstOrDefault();
         public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
         public T[] GetComponentsInChildren<T>(bool includeInactive)
         {
@@ -150,16 +144,7 @@ namespace UnityEngine
             foreach (Component c in go.components) if (c is T t && !c.destroyed) list.Add(t);
             foreach (Transform ch in go.transform.children.ToArray()) Collect(ch.gameObject, inactive, list);
         }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = transform; t != null; t = t.parent)
-                if (t.gameObject.GetComponent(typeof(T)) is Component c) return (T)(object)c;
-            return default;
-        }
-
-        public void SendMessage(string method) => SendMessage(method, null);
-        public void SendMessage(string method, object value) => SendMessage(method, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string method, object value, SendMessageOptions options)
+        public void SendMessage(string method, object value)
         {
             foreach (Component c in components.ToArray())
                 if (c is MonoBehaviour mb) Messages.Call(mb, method, value == null ? null : new[] { value }, true);
@@ -181,8 +166,6 @@ namespace UnityEngine
             return Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         }
         public static GameObject FindWithTag(string tag) => Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        public static GameObject FindGameObjectWithTag(string tag) => FindWithTag(tag);
-        public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
 
         public static GameObject CreatePrimitive(PrimitiveType type)
         {
@@ -206,12 +189,8 @@ namespace UnityEngine
         public Component GetComponent(Type t) => m_GameObject?.GetComponent(t);
         public T GetComponent<T>() => m_GameObject == null ? default : m_GameObject.GetComponent<T>();
         public T[] GetComponents<T>() => m_GameObject?.GetComponents<T>() ?? new T[0];
-        public T GetComponentInChildren<T>() => m_GameObject == null ? default : m_GameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => m_GameObject?.GetComponentsInChildren<T>() ?? new T[0];
         public T[] GetComponentsInChildren<T>(bool includeInactive) => m_GameObject?.GetComponentsInChildren<T>(includeInactive) ?? new T[0];
-        public T GetComponentInParent<T>() => m_GameObject == null ? default : m_GameObject.GetComponentInParent<T>();
-        public void SendMessage(string method, object value) => m_GameObject?.SendMessage(method, value);
-        public void SendMessage(string method) => m_GameObject?.SendMessage(method);
     }
 
     public class Behaviour : Component
@@ -239,7 +218,6 @@ namespace UnityEngine
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
-    public class WaitForEndOfFrame : YieldInstruction { }
 
     public sealed class Coroutine : YieldInstruction
     {
@@ -271,7 +249,6 @@ namespace UnityEngine
     {
         internal bool awoken, started, onEnabled;
 
-        public bool useGUILayout { get; set; }
         public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartRoutine(this, routine, null);
         public Coroutine StartCoroutine(string method) => StartCoroutine(method, null);
         public Coroutine StartCoroutine(string method, object value)
@@ -280,14 +257,7 @@ namespace UnityEngine
             return r is IEnumerator e ? Engine.StartRoutine(this, e, method) : null;
         }
         public void StopCoroutine(string method) => Engine.StopRoutines(this, c => c.method == method);
-        public void StopCoroutine(Coroutine c) => Engine.StopRoutines(this, x => x == c);
-        public void StopCoroutine(IEnumerator routine) => Engine.StopRoutines(this, x => x.routine == routine);
-        public void StopAllCoroutines() => Engine.StopRoutines(this, c => true);
         public void Invoke(string method, float delay) => Engine.QueueInvoke(this, method, delay);
-        public void CancelInvoke() => Engine.CancelInvokes(this, null);
-        public void CancelInvoke(string method) => Engine.CancelInvokes(this, method);
-        public bool IsInvoking(string method) => Engine.IsInvoking(this, method);
-        public static void print(object message) => Debug.Log(message);
     }
 
     /// <summary>Finds and calls the engine's messages by reflection, on any access level.</summary>

@@ -12,31 +12,24 @@ namespace UnityEngine
     {
         [SerializeField] float m_FieldOfView = 60;
         public float fieldOfView { get => m_FieldOfView; set => m_FieldOfView = value; }
-        public float nearClipPlane = 0.3f, farClipPlane = 1000;
         public RenderTexture targetTexture;
-        public Color backgroundColor = Color.black;
-        public int cullingMask = -1;
         /// <summary>The enabled camera tagged MainCamera on an active object.</summary>
         public static Camera main => Engine.SceneObjects().Where(g => g.activeInHierarchy && g.tag == "MainCamera")
             .Select(g => g.GetComponent<Camera>()).FirstOrDefault(c => c != null && c.enabled);
         public void Render() { }
     }
 
-    public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
     public class Canvas : Behaviour
     {
-        public RenderMode renderMode = RenderMode.WorldSpace;
         public static void ForceUpdateCanvases() { }
     }
     public class CanvasGroup : Component
     {
         public float alpha = 1;
-        public bool interactable = true, blocksRaycasts = true;
     }
 
     public class Shader : Object
     {
-        public static Shader Find(string name) => new Shader { name = name };
     }
 
     public class Material : Object
@@ -52,21 +45,12 @@ namespace UnityEngine
         public void SetFloat(string n, float v) => values[n] = v;
         public float GetFloat(string n) => values.TryGetValue(n, out object v) && v is float f ? f : 0;
         public void SetColor(string n, Color v) { values[n] = v; if (n == "_Color") color = v; }
-        public Color GetColor(string n) => values.TryGetValue(n, out object v) && v is Color c ? c : n == "_Color" ? color : Color.white;
         public void SetTextureOffset(string n, Vector2 v) => values[n + "_ST"] = v;
         public Vector2 GetTextureOffset(string n) => values.TryGetValue(n + "_ST", out object v) && v is Vector2 o ? o : Vector2.zero;
         public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
-        public bool HasProperty(string n) => values.ContainsKey(n);
     }
 
-    public class Mesh : Object
-    {
-        public Vector3[] vertices = new Vector3[0];
-        public int[] triangles = new int[0];
-        public Vector2[] uv = new Vector2[0];
-        public void RecalculateNormals() { }
-        public void RecalculateBounds() { }
-    }
+    public class Mesh : Object { }
 
     public class Renderer : Component
     {
@@ -86,23 +70,18 @@ namespace UnityEngine
             set { m_Material = value; m_Owned = false; }
         }
         public Material sharedMaterial { get => m_Material; set { m_Material = value; m_Owned = false; } }
-        public Material[] materials { get => material == null ? new Material[0] : new[] { material }; set => material = value.FirstOrDefault(); }
     }
     public class MeshRenderer : Renderer { }
-    public class SkinnedMeshRenderer : Renderer { }
     public class MeshFilter : Component
     {
         [SerializeField] Mesh m_Mesh;
         public Mesh mesh { get => m_Mesh; set => m_Mesh = value; }
-        public Mesh sharedMesh { get => m_Mesh; set => m_Mesh = value; }
     }
 
     public class LineRenderer : Renderer
     {
         [SerializeField] Vector3[] m_Positions = new Vector3[2];
-        public bool useWorldSpace = true;
         public int positionCount { get => m_Positions.Length; set => Array.Resize(ref m_Positions, value); }
-        public void SetVertexCount(int n) => positionCount = n;
         public void SetPosition(int i, Vector3 p) { if (i >= m_Positions.Length) positionCount = i + 1; m_Positions[i] = p; }
         public Vector3 GetPosition(int i) => m_Positions[i];
     }
@@ -115,54 +94,39 @@ namespace UnityEngine
         public void Stop() => isPlaying = false;
     }
 
-    public class AudioClip : Object { public float length = 1; }
+    public class AudioClip : Object { }
 
     /// <summary>There is no sound device: Play writes "sound: NAME" to the host's output (with a clip and playOnAwake, also on enable).</summary>
     public class AudioSource : Behaviour
     {
         [SerializeField] float m_Volume = 1;
         public float volume { get => m_Volume; set => m_Volume = value; }
-        public float pitch = 1;
         public bool loop;
         public bool playOnAwake = true;
-        public bool mute;
         public AudioClip clip;
         public bool isPlaying { get; private set; }
         public void Play() { isPlaying = true; Engine.Output.WriteLine("sound: " + name); }
-        public void PlayOneShot(AudioClip c) => Play();
         public void Stop() => isPlaying = false;
         public void Pause() => isPlaying = false;
-        public void UnPause() => isPlaying = true;
     }
 
     public struct AnimatorStateInfo
     {
-        public float normalizedTime { get; set; }
-        public float length { get; set; }
-        public int shortNameHash { get; set; }
-        public bool IsName(string n) => false;
     }
 
-    public class RuntimeAnimatorController : Object { }
 
     /// <summary>No controller here: parameters are kept and readable, and no state or event fires by itself.</summary>
     public class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
         public float speed = 1;
-        public RuntimeAnimatorController runtimeAnimatorController;
         public void SetInteger(string n, int v) => parameters[n] = v;
         public void SetFloat(string n, float v) => parameters[n] = v;
         public void SetBool(string n, bool v) => parameters[n] = v;
-        public void SetTrigger(string n) => parameters[n] = true;
-        public void ResetTrigger(string n) => parameters.Remove(n);
         public int GetInteger(string n) => parameters.TryGetValue(n, out object v) && v is int i ? i : 0;
         public float GetFloat(string n) => parameters.TryGetValue(n, out object v) && v is float f ? f : 0;
-        public bool GetBool(string n) => parameters.TryGetValue(n, out object v) && v is bool b && b;
         public void Play(string state) { }
-        public void Rebind() { }
         public void Update(float deltaTime) { }
-        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layer) => default;
         /// <summary>Every parameter set so far, in name order.</summary>
         public IEnumerable<KeyValuePair<string, object>> Parameters => parameters.OrderBy(p => p.Key, StringComparer.Ordinal);
     }
@@ -170,9 +134,7 @@ namespace UnityEngine
     public class StateMachineBehaviour : Object
     {
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
     }
 
@@ -180,7 +142,6 @@ namespace UnityEngine
     {
         public TextAsset(string text) { this.text = text; }
         public string text { get; }
-        public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(text);
     }
 
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
@@ -262,11 +223,7 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
     }
 
-    public class Sprite : Object
-    {
-        public Texture2D texture;
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, name = texture?.name ?? "" };
-    }
+    public class Sprite : Object { }
 
     public static class RenderSettings
     {

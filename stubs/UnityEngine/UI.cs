@@ -44,7 +44,6 @@ namespace UnityEngine.UI
         public virtual Color color { get => m_Color; set => m_Color = value; }
         public Material material;
         public RectTransform rectTransform => transform as RectTransform;
-        public bool raycastTarget = true;
     }
 
     public class MaskableGraphic : Graphic { }
@@ -68,14 +67,11 @@ namespace UnityEngine.UI
     {
         [SerializeField] string m_Text = "";
         public virtual string text { get => m_Text; set => m_Text = value ?? ""; }
-        public int fontSize = 14;
     }
 
     public class Selectable : EventSystems.UIBehaviour
     {
-        public bool interactable = true;
         public Graphic targetGraphic;
-        public Image image => targetGraphic as Image;
     }
 
     public class Button : Selectable
@@ -89,7 +85,6 @@ namespace UnityEngine.UI
         public class ToggleEvent : UnityEvent<bool> { }
         [SerializeField] bool m_IsOn;
         [SerializeField] ToggleGroup m_Group;
-        public Graphic graphic;
         public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
 
         public ToggleGroup group
@@ -115,8 +110,5 @@ namespace UnityEngine.UI
     public class ToggleGroup : EventSystems.UIBehaviour
     {
         internal readonly List<Toggle> toggles = new List<Toggle>();
-        public bool allowSwitchOff;
-        public bool AnyTogglesOn() => toggles.Any(t => t.isOn);
-        public void SetAllTogglesOff() { foreach (Toggle t in toggles.ToList()) t.isOn = false; }
     }
 }
