@@ -29,8 +29,8 @@ namespace UnityEngine
                     if (pair.Key is Component sc && !(sc is Transform)) Serializer.CopyFields(sc, pair.Value, map, 0);
                 place?.Invoke(r.transform);
                 return r;
-            }, out List<GameObject> made);
-            if (made.Count > 0) Engine.Activate(root);
+            });
+            if (root.live) Engine.Activate(root);
             return original is GameObject ? root : map[original];
         }
 

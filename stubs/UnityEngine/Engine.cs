@@ -240,16 +240,14 @@ namespace UnityEngine
         internal static void QueueInvoke(MonoBehaviour mb, string method, float delay) => invokes.Add((mb, method, Time.time + delay));
 
         // ---- Instantiate ----
-        internal static T Deferred<T>(Func<T> make, out List<GameObject> made)
+        /// <summary>Makes objects that get their messages only once all are made (or with the scene being built).</summary>
+        internal static T Deferred<T>(Func<T> make)
         {
             int before = objects.Count;
-            bool outer = deferDepth == 0;
             deferDepth++;
             T result;
             try { result = make(); } finally { deferDepth--; }
-            made = objects.Skip(before).ToList();
-            if (outer) foreach (GameObject g in made) pending.Remove(g);
-            if (!outer) made.Clear();
+            if (deferDepth == 0) foreach (GameObject g in objects.Skip(before)) pending.Remove(g);
             return result;
         }
     }
