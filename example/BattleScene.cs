@@ -33,7 +33,6 @@ public static partial class Scenes
 
         Camera cam = Build.Head(shake.transform, new Vector3(0, 1.6f, 0));
         GameObject head = cam.gameObject;
-        head.name = "Head";
         actor.mainCam = cam;
         AddVrHelpers(cam);
         GameContrl game = head.AddComponent<GameContrl>();

@@ -12,7 +12,6 @@ public static partial class Scenes
     static void BuildLevelSelect()
     {
         Camera head = Build.Head();
-        head.name = "Head"; // one word, so that `send Head ...` reaches UI_Hall
         AddVrHelpers(head);
         UI_Hall hall = head.gameObject.AddComponent<UI_Hall>();
         hall.vrInput = head.GetComponent<VRInput>();
