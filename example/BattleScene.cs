@@ -42,29 +42,29 @@ public static partial class Scenes
 
         // The aim canvas (ShowAimPoint hides it whole): health, energy, buffs, statuses, dirt, title.
         GameObject hud = Build.Obj("HUD", head.transform, 0, 0, 2);
-        Set(ui, "m_Canvas", hud.AddComponent<Canvas>());
+        Build.Set(ui, "m_Canvas", hud.AddComponent<Canvas>());
         Image health = Img(ui, "m_HealthBar", "HealthBar", hud);
         health.fillAmount = 0.63f;
         Txt(ui, "m_HealthText", "HealthText", hud).text = "100";
         Img(ui, "m_energyBar", "EnergyBar", hud);
         Img(ui, "m_hurtFrame", "HurtFrame", hud).color = new Color(1, 0, 0, 0);
-        Set(ui, "energyAnim", Build.Obj("EnergyIcon", hud.transform).AddComponent<Animator>());
-        Set(ui, "crisralAnim", Build.Obj("Crystal", hud.transform).AddComponent<Animator>());
-        Set(ui, "buffNums", Array.ConvertAll(new[] { 0, 1, 2 }, i => Build.Text("BuffNum" + i, hud.transform, Vector3.zero)));
-        Set(ui, "buffLocks", Array.ConvertAll(new[] { 0, 1, 2 }, i => Build.Obj("BuffLock" + i, hud.transform)));
-        Set(ui, "statuGroups", Array.ConvertAll(new[] { "Fire", "Ice", "Dirty" }, n => Group(n, hud, 0.2f)));
+        Build.Set(ui, "energyAnim", Build.Obj("EnergyIcon", hud.transform).AddComponent<Animator>());
+        Build.Set(ui, "crisralAnim", Build.Obj("Crystal", hud.transform).AddComponent<Animator>());
+        Build.Set(ui, "buffNums", Array.ConvertAll(new[] { 0, 1, 2 }, i => Build.Text("BuffNum" + i, hud.transform, Vector3.zero)));
+        Build.Set(ui, "buffLocks", Array.ConvertAll(new[] { 0, 1, 2 }, i => Build.Obj("BuffLock" + i, hud.transform)));
+        Build.Set(ui, "statuGroups", Array.ConvertAll(new[] { "Fire", "Ice", "Dirty" }, n => Group(n, hud, 0.2f)));
         Img(ui, "jumpEnergySign", "JumpEnergy", hud);
         CanvasGroup dirt = Group("Dirt", hud, 0);
         dirt.gameObject.AddComponent<Animator>();
         dirt.gameObject.SetActive(false);
-        Set(ui, "dirtGroup", dirt);
+        Build.Set(ui, "dirtGroup", dirt);
         GameObject title = Build.Obj("StartTitle", hud.transform);
         title.AddComponent<BattleStart>();
         title.SetActive(false);
-        Set(ui, "startBattleTitle", title);
-        Set(ui, "healthBeginC", Color.green);
-        Set(ui, "healthMiddleC", Color.yellow);
-        Set(ui, "healthEndC", Color.red);
+        Build.Set(ui, "startBattleTitle", title);
+        Build.Set(ui, "healthBeginC", Color.green);
+        Build.Set(ui, "healthMiddleC", Color.yellow);
+        Build.Set(ui, "healthEndC", Color.red);
 
         // The result and pause panels, outside the aim canvas.
         GameObject panels = Build.Obj("Panels", head.transform, 0, 0, 2);
@@ -73,7 +73,7 @@ public static partial class Scenes
         Transform win = ui.winPannel.transform;
         Img(ui, "classImg", "Class", ui.winPannel);
         ui.classSprites = Array.ConvertAll(new[] { "Easy", "Normal", "Hard" }, Build.Sprite);
-        Set(ui, "stars", Array.ConvertAll(new[] { 1, 2, 3 }, i =>
+        Build.Set(ui, "stars", Array.ConvertAll(new[] { 1, 2, 3 }, i =>
         {
             Image star = Build.Image("Star" + i, win, Vector3.zero);
             star.gameObject.SetActive(false);
@@ -85,21 +85,20 @@ public static partial class Scenes
             Txt(ui, field, name, ui.winPannel);
         ui.losePannel = Panel("LosePanel", panels);
         GameObject pause = Panel("PausePanel", panels);
-        Set(ui, "pausePannel", pause);
+        Build.Set(ui, "pausePannel", pause);
         ui.pauseContent = Build.Obj("PauseContent", pause.transform);
         ui.unFinshContent = Build.Obj("UnfinishContent", pause.transform);
         ui.unFinshContent.SetActive(false);
 
         // The combo popup: a root of its own, moved to each match.
         GameObject combo = Build.Obj("Combo");
-        Set(ui, "comboAnim", combo.AddComponent<Animator>());
-        Set(ui, "comboNum", Build.Text("ComboNum", combo.transform, Vector3.zero));
+        Build.Set(ui, "comboAnim", combo.AddComponent<Animator>());
+        Build.Set(ui, "comboNum", Build.Text("ComboNum", combo.transform, Vector3.zero));
         combo.SetActive(false);
     }
 
-    static void Set(object target, string field, object value) => Build.Set(target, field, value);
-    static Image Img(VRUIIngame ui, string field, string name, GameObject parent) { Image i = Build.Image(name, parent.transform, Vector3.zero); Set(ui, field, i); return i; }
-    static Text Txt(VRUIIngame ui, string field, string name, GameObject parent) { Text t = Build.Text(name, parent.transform, Vector3.zero); Set(ui, field, t); return t; }
+    static Image Img(VRUIIngame ui, string field, string name, GameObject parent) { Image i = Build.Image(name, parent.transform, Vector3.zero); Build.Set(ui, field, i); return i; }
+    static Text Txt(VRUIIngame ui, string field, string name, GameObject parent) { Text t = Build.Text(name, parent.transform, Vector3.zero); Build.Set(ui, field, t); return t; }
 
     static CanvasGroup Group(string name, GameObject parent, float alpha)
     {
