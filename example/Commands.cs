@@ -131,8 +131,8 @@ public static class Commands
         throw new ArgumentException("cannot pass " + t.Name);
     }
 
-    static string Format(object v) => v is float f ? f.ToString("0.###", Inv) : v is UnityEngine.Object o && o == null ? "null" : Plain(v);
-    static string Plain(object v) => v == null ? "null" : v is UnityEngine.Object o ? o.name : System.Convert.ToString(v, Inv);
+    static string Format(object v) => v is float f ? f.ToString("0.###", Inv)
+        : v is UnityEngine.Object o ? (o == null ? "null" : o.name) : v == null ? "null" : System.Convert.ToString(v, Inv);
 
     static void Show(GameObject under)
     {
