@@ -47,8 +47,6 @@ namespace UnityEngine
             Object c = Cloner.Clone(original, t => { t.position = position; t.rotation = rotation; });
             return (T)c;
         }
-        public static T Instantiate<T>(T original, Transform parent) where T : Object =>
-            (T)Cloner.Clone(original, t => t.SetParent(parent, false));
 
         public static void Destroy(Object obj) { if (Alive(obj)) Engine.QueueDestroy(obj); }
         public static void Destroy(Object obj, float delay) { if (Alive(obj)) Engine.QueueDestroy(obj, delay); }
@@ -150,21 +148,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour mb) Messages.Call(mb, method, value == null ? null : new[] { value }, true);
         }
 
-        public static GameObject Find(string name)
-        {
-            if (name.Contains("/"))
-            {
-                string[] parts = name.Trim('/').Split('/');
-                foreach (GameObject root in Engine.SceneObjects().Where(g => g.transform.parent == null && g.activeInHierarchy && g.name == parts[0]))
-                {
-                    Transform t = root.transform;
-                    for (int i = 1; i < parts.Length && t != null; i++) t = t.Find(parts[i]);
-                    if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
-                }
-                return null;
-            }
-            return Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-        }
+        public static GameObject Find(string name) => Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.name == name);
         public static GameObject FindWithTag(string tag) => Engine.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
 
         public static GameObject CreatePrimitive(PrimitiveType type)
