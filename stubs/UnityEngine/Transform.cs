@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Transform hierarchy with world and local poses.
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
