@@ -34,7 +34,7 @@ public static partial class Scenes
         Camera cam = Build.Head(shake.transform, new Vector3(0, 1.6f, 0));
         GameObject head = cam.gameObject;
         actor.mainCam = cam;
-        AddVrHelpers(cam);
+        AddVrHelpers(cam, false);
         GameContrl game = head.AddComponent<GameContrl>();
         game.vrInput = head.GetComponent<VRInput>();
         game.playerActor = actor;

@@ -11,6 +11,8 @@ public static partial class Scenes
 
     static void BuildLevelSelect()
     {
+        // Booted straight into the hall, the title's sound set is not there yet.
+        if (InGameData.uiSoundManager == null) UnityEngine.Object.Instantiate(Resources.Load("Sound/UISounds"));
         Camera head = Build.Head();
         AddVrHelpers(head);
         UI_Hall hall = head.gameObject.AddComponent<UI_Hall>();

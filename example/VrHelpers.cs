@@ -7,13 +7,14 @@ public static partial class Scenes
 {
     /// <summary>
     /// VRDeviceManager on a root of its own (the first is kept across loads); on the head the tracking
-    /// reset, the render scale and the camera UI, whose canvas VRCameraUI enables, holding the fps text.
+    /// reset, the render scale (not in the battle, whose GameContrl sets its own) and the camera UI,
+    /// whose canvas VRCameraUI enables, holding the fps text.
     /// </summary>
-    public static void AddVrHelpers(Camera head)
+    public static void AddVrHelpers(Camera head, bool renderScale = true)
     {
         Build.Obj("VRDeviceManager").AddComponent<VRDeviceManager>();
         head.gameObject.AddComponent<VRTrackingReset>();
-        head.gameObject.AddComponent<ExampleRenderScale>();
+        if (renderScale) head.gameObject.AddComponent<ExampleRenderScale>();
         GameObject ui = Build.Obj("VRCameraUI", head.transform, 0, 0, 1);
         Canvas canvas = ui.AddComponent<Canvas>();
         canvas.enabled = false;

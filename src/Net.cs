@@ -1223,7 +1223,7 @@ public class Net : MonoBehaviour
     {
         for (int i = 0; i < platList.Count; i++)
         {
-            SwingFacingPlat(forceFactor, transTime);
+            StartCoroutine(platList[i].SwingPlat(forceFactor, transTime));
         }
     }
 

@@ -124,7 +124,7 @@ public class DevRulesTests
     }
 
     [Fact]
-    public void VrHelpersEnableVrScaleTheEyeBuffersAndEnableTheCameraUI()
+    public void VrHelpersEnableVrScaleTheEyeBuffersAndEnableTheCameraUIButTheBattleKeepsItsOwnScale()
     {
         VRSettings.enabled = false;
         VRSettings.renderScale = 1;
@@ -132,6 +132,9 @@ public class DevRulesTests
         Assert.True(VRSettings.enabled);
         Assert.Equal(1.5f, VRSettings.renderScale);
         Assert.True(GameObject.Find("VRCameraUI").GetComponent<Canvas>().enabled);
+        InGameData.curLevel = 0;
+        Boot("Battle");
+        Assert.Equal(1.3f, VRSettings.renderScale);
     }
 
     [Fact]

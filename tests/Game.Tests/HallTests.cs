@@ -66,6 +66,16 @@ public class HallTests
     }
 
     [Fact]
+    public void BootedDirectlyTheHallSoundsItsGazeClicksAndSwipes()
+    {
+        using var p = Hall();
+        string o = p.Play("look Level#4;click;wait 0.1;swipe left", "LevelSelect");
+        Assert.Equal("sound: ONOVER\n", Player.After(o, "look Level#4"));
+        Assert.Equal("sound: CLICKFAIL\n", Player.After(o, "click"));
+        Assert.Equal("sound: CLICK\n", Player.After(o, "swipe left"));
+    }
+
+    [Fact]
     public void TheClassButtonCyclesTheClassesTheStarsOpen()
     {
         using var p = Hall();
