@@ -247,13 +247,13 @@ public static class Bosses
             claw.AddComponent<RadAnimEvent>().arrayAttack = claws;
         }
 
-        // The hive: two carriers (type 0) or one bomber (type 1) at its slots, tagged with the type.
+        // The hive: two carriers (type 0) or one bomber (type 1, an odd three gems) at its slots, tagged with the type.
         SubFactory hive = Build.Obj("Hive", actor, 0, 2, 2).AddComponent<SubFactory>();
         hive.anim = net.animCrl;
         hive.subMonsterType = new[]
         {
             new SubMonsterInfo { monsterType = Minion("Carrier", 4), monster_Slots = new[] { Slot("HiveSlot", hive.transform, 0, 0, 0, -3), Slot("HiveSlot", hive.transform, 0, 0, 0, 3) }, m_SkillNum = 51 },
-            new SubMonsterInfo { monsterType = Minion("Bomber", 2), monster_Slots = new[] { Slot("HiveSlot", hive.transform, 0, 0, 0) }, m_SkillNum = 52, typeIndex = 1 },
+            new SubMonsterInfo { monsterType = Minion("Bomber", 3), monster_Slots = new[] { Slot("HiveSlot", hive.transform, 0, 0, 0) }, m_SkillNum = 52, typeIndex = 1 },
         };
         hive.curSubMonsterNums = new int[2];
         hive.subMonsterLimit = new[] { 2, 1 };

@@ -357,14 +357,16 @@ public class Actors : MonoBehaviour
         }
 
         if(bufferType == EActorBuffer.SHELL){//处理所有的平台颜色
-            // The shell drops every platform status and timer at once.
+            // The shell drops every platform status, timer and indicator at once, and the dirt.
             for(int i=0;i<statuOn.Length;i++){
                 statuOn[i] = false;
                 statuCurTime[i] = 0;
+                GameContrl.Instance.UIIngame.SetStatus((EPlatStatu)i,false);
 
                 GameContrl.Instance.CurNet.IsPlayerDirt = false;
                 GameContrl.Instance.CurNet.IsPlayerFreeze = false;
             }
+            SetDirt(false);
         }
 
         // BUILD has no case here because SetTimeScale plays its sound.

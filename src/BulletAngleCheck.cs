@@ -19,7 +19,8 @@ public class BulletAngleCheck : BulletBase {
 			Vector3 playerforward = (playerActor.transform.position-thisTrans.position).normalized;
 			if(Vector3.Distance(playerActor.transform.position,thisTrans.position)<=hitDistance && Vector3.Dot(playerforward,thisTrans.forward)>angleScale){
 				isRecycle = true;
-				HitActor();
+				playerActor.Hurt(hurtPoint, false);
+				poolCrl.PoolRecycle();
 			}
 		}
 	}

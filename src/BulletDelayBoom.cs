@@ -21,6 +21,7 @@ public class BulletDelayBoom : BulletBase
         lerpValue = 0f;
         boomTime = 0f;
         isRecycle = false;
+        animTrigger = false;
         initPos = thisTrans.position;
     }
 
@@ -71,7 +72,8 @@ public class BulletDelayBoom : BulletBase
         // real radius.
         if (Vector3.Distance(thisTrans.position, playerActor.transform.position) < hitDistance)
         {
-            HitActor();
+            playerActor.Hurt(hurtPoint, false);
+            poolCrl.PoolRecycle();
         }
         else
         {

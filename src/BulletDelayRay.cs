@@ -31,9 +31,9 @@ public class BulletDelayRay : BulletBase
                 if (Physics.Raycast(thisTrans.position, thisTrans.forward, out hit, hitDistance, 1 << mask.value))
                 {
                     isRecycle = true;
-                    // After a hit, the base hit applies its own squared-distance check before
-                    // dealing damage, then recycles.
-                    HitActor();
+                    // The ray's hit is the player's, so it hurts without the base's squared check.
+                    playerActor.Hurt(hurtPoint, false);
+                    poolCrl.PoolRecycle();
                 }
                 lastTime = 0f;
             }

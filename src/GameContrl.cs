@@ -384,10 +384,10 @@ public class GameContrl : MonoBehaviour {
                     lastStar = PlayerPrefs.GetInt("LevelStar" + InGameData.curLevel.ToString());
                     break;
                 case MONSTERCLASS.NORMAL:
-                    lastStar = PlayerPrefs.GetInt("LevelStar2" + InGameData.curLevel.ToString());
+                    lastStar = PlayerPrefs.GetInt("LevelStar2_" + InGameData.curLevel.ToString());
                     break;
                 case MONSTERCLASS.HARD:
-                    lastStar = PlayerPrefs.GetInt("LevelStar3" + InGameData.curLevel.ToString());
+                    lastStar = PlayerPrefs.GetInt("LevelStar3_" + InGameData.curLevel.ToString());
                     break;
             }
 
@@ -403,10 +403,10 @@ public class GameContrl : MonoBehaviour {
                         PlayerPrefs.SetInt("LevelStar" + InGameData.curLevel.ToString(), result.m_LevelClass);
                         break;
                     case MONSTERCLASS.NORMAL:
-                        PlayerPrefs.SetInt("LevelStar2" + InGameData.curLevel.ToString(), result.m_LevelClass);
+                        PlayerPrefs.SetInt("LevelStar2_" + InGameData.curLevel.ToString(), result.m_LevelClass);
                         break;
                     case MONSTERCLASS.HARD:
-                        PlayerPrefs.SetInt("LevelStar3" + InGameData.curLevel.ToString(), result.m_LevelClass);
+                        PlayerPrefs.SetInt("LevelStar3_" + InGameData.curLevel.ToString(), result.m_LevelClass);
                         break;
                 }
 

@@ -83,14 +83,14 @@ public class InitGameData : MonoBehaviour
                 PlayerPrefs.SetInt("LevelStar" + i.ToString(),0);
             }
 
-            if (!PlayerPrefs.HasKey("LevelStar2" + i.ToString()))
+            if (!PlayerPrefs.HasKey("LevelStar2_" + i.ToString()))
             {
-                PlayerPrefs.SetInt("LevelStar2" + i.ToString(), 0);
+                PlayerPrefs.SetInt("LevelStar2_" + i.ToString(), 0);
             }
 
-            if (!PlayerPrefs.HasKey("LevelStar3" + i.ToString()))
+            if (!PlayerPrefs.HasKey("LevelStar3_" + i.ToString()))
             {
-                PlayerPrefs.SetInt("LevelStar3" + i.ToString(), 0);
+                PlayerPrefs.SetInt("LevelStar3_" + i.ToString(), 0);
             }
 
         }

@@ -34,9 +34,8 @@ public class MatUVMove : MonoBehaviour {
 				
 			uvOffset += offsetSpeed * Time.deltaTime;
 			mat.SetTextureOffset(paraName,uvOffset);
-            // Sin(t)+1 runs from 0 to 2; the division by 2 applies to the lerped colour, so the
-            // lerp factor is not halved.
-            mat.SetColor(colorName, Color.Lerp(startColor, desColor, Mathf.Sin(Time.time * colorTransSpeed) + 1) / 2.0f);
+            // Sin(t)+1 runs from 0 to 2, so halving it swings the lerp from startColor to desColor.
+            mat.SetColor(colorName, Color.Lerp(startColor, desColor, (Mathf.Sin(Time.time * colorTransSpeed) + 1) / 2.0f));
 		}
 	}
 }

@@ -207,7 +207,7 @@ public class Net : MonoBehaviour
     public bool BeAtkPlat
     {
         get { return beKeepAtkPlat; }
-        set { beKeepAtkPlat = true; }
+        set { beKeepAtkPlat = value; }
     }
 
     int curAtkPlatIndex;
@@ -350,10 +350,9 @@ public class Net : MonoBehaviour
         List<MeshFilter> allMeshes = new List<MeshFilter>();
         while (randomSlotMesh.Count > 0)
         {
-            // Random.Range with int arguments excludes the upper bound, so the last remaining item
-            // is never picked while two or more remain; it is only taken once it is the sole item
-            // left.
-            int i = UnityEngine.Random.Range(0, randomSlotMesh.Count - 1);
+            // Random.Range with int arguments excludes the upper bound, so any remaining item can be
+            // picked.
+            int i = UnityEngine.Random.Range(0, randomSlotMesh.Count);
             allMeshes.Add(randomSlotMesh[i]);
             randomSlotMesh.RemoveAt(i);
         }
@@ -782,14 +781,14 @@ public class Net : MonoBehaviour
     public void SpawBoomBullet(int index)
     {
         int num = boomSkills[index].m_SkillSlots.Count;
-        // This fills platList with num target platforms, one for each bullet slot. Bullet i is
-        // then aimed at platList[i].
+        // This fills platList with up to num target platforms, one for each bullet slot. Bullet i
+        // is then aimed at platList[i]; slots past the platforms left fire nothing.
         SortRandomPlatform(num);
         if (num > 0 && boomSkills[index].m_Bullet != null)
         {
             Transform bullet;
             BulletDelayBoom delay;
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < platList.Count; i++)
             {
                 bullet = PoolBoss.SpawnOutsidePool(boomSkills[index].m_Bullet, boomSkills[index].m_SkillSlots[i].position, boomSkills[index].m_SkillSlots[i].rotation);
                 if (boomSkills[index].slotParent == true)
@@ -1243,7 +1242,7 @@ public class Net : MonoBehaviour
         if (obj)
         {
             obj.position = res;
-            obj.LookAt(res);
+            obj.LookAt(desTrans);
         }
         return res;
     }

@@ -18,11 +18,11 @@ public class NetPartsRotateTo : MonoBehaviour {
 		float dis = Vector3.Distance(pos1.position,pos2.position);
 		float animValue = (dis-range.x)/(range.y-range.x);
 		if(lastVal>=animValue){
-			// This loop never yields, so the steps all happen in one frame and only the final
-			// value below is seen.
+			// One step a frame at scaled time, so a pause holds the value where it is.
 			while(animValue<lastVal){
 				lastVal-=Time.deltaTime;
 				anim.SetFloat("LerpValue",lastVal);
+				yield return null;
 			}
 			lastVal = animValue;
 			anim.SetFloat("LerpValue",lastVal);
@@ -31,6 +31,7 @@ public class NetPartsRotateTo : MonoBehaviour {
 			while(animValue>lastVal){
 				lastVal += Time.deltaTime;
 				anim.SetFloat("LerpValue",lastVal);
+				yield return null;
 			}
 			lastVal = animValue;
 			anim.SetFloat("LerpValue",lastVal);
@@ -39,13 +40,14 @@ public class NetPartsRotateTo : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Sends "LerpValue" back to originalAnimVal, in one frame in the same way as RotateTo.
+	/// Sends "LerpValue" back to originalAnimVal, a step a frame in the same way as RotateTo.
 	/// </summary>
 	public IEnumerator RotateToInit(){
 		if(lastVal>=originalAnimVal){
 			while(originalAnimVal<lastVal){
 				lastVal-=Time.deltaTime;
 				anim.SetFloat("LerpValue",lastVal);
+				yield return null;
 			}
 			lastVal = originalAnimVal;
 			anim.SetFloat("LerpValue",lastVal);
@@ -54,6 +56,7 @@ public class NetPartsRotateTo : MonoBehaviour {
 			while(originalAnimVal>lastVal){
 				lastVal += Time.deltaTime;
 				anim.SetFloat("LerpValue",lastVal);
+				yield return null;
 			}
 			lastVal = originalAnimVal;
 			anim.SetFloat("LerpValue",lastVal);

@@ -71,8 +71,20 @@ public class SubNet : MonoBehaviour {
 				slotCol.Add(tempSlotCol);
 			}
 		}
+		// An odd last gem would have no match, so it is made a stone.
+		if (refslotMeshes.Count % 2 == 1)
+		{
+			int last = refslotMeshes.Count - 1;
+			refslotMeshes[last].tag = "STONE";
+			stoneslotMeshes.Add(refslotMeshes[last]);
+			stoneRend.Add(refRend[last]);
+			refslotMeshes.RemoveAt(last);
+			refRend.RemoveAt(last);
+			slotCol.RemoveAt(last);
+			parents.RemoveAt(last);
+		}
 		currentActiveNum = refslotMeshes.Count;
-		// Colours are given in pairs so every gem has a match; an odd last gem gets no colour.
+		// Colours are given in pairs so every gem has a match.
 		// Indices start at 10 in EBLOCKTYPE, and at most 4 colours are used.
 		for (int i=0; i+1<refslotMeshes.Count; i+=2)
 		{

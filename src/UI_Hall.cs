@@ -51,8 +51,8 @@ public class UI_Hall : MonoBehaviour
             int passState = PlayerPrefs.GetInt("Level" + index);//0:未通过 1：已通过
             int starNum = PlayerPrefs.GetInt("LevelStar" + index);
             // A level's star count is the sum of its three separately saved star keys.
-            starNum += PlayerPrefs.GetInt("LevelStar2" + index);
-            starNum += PlayerPrefs.GetInt("LevelStar3" + index);
+            starNum += PlayerPrefs.GetInt("LevelStar2_" + index);
+            starNum += PlayerPrefs.GetInt("LevelStar3_" + index);
             int unlockLimit = leveInfo.m_levelsInfo[index].m_UnlockLimit;//星球解锁门槛
             int lockReson = 0;
             // The lock reason is only worked out for unpassed levels. Passed levels keep 0.

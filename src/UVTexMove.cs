@@ -69,10 +69,10 @@ public class UVTexMove : MonoBehaviour {
 				if(m_Duration == 0)
 				{
 					int i = curIndex%lines;
-					// Rows are counted from the top, so frame 0 uses row rows-1; e.g. with lines 4
-					// and rows 3, frame 5 gives (1, 1).
+					// Rows are counted from the top, so frame 0 uses row rows-1; offsets are in
+					// cells, e.g. with lines 4 and rows 3, frame 5 gives (1/4, 1/3).
 					int j = rows - 1 - (Mathf.FloorToInt(curIndex/lines))%rows;
-					mainMat.SetTextureOffset("_MainTex",new Vector2(i,j));
+					mainMat.SetTextureOffset("_MainTex",new Vector2((float)i/lines,(float)j/rows));
 					if(curIndex >= totalIndex)
 					{
 						lastTime = 0;
@@ -84,7 +84,7 @@ public class UVTexMove : MonoBehaviour {
 					{
                         int i = curIndex % lines;
                         int j = rows - 1 - (Mathf.FloorToInt(curIndex / lines)) % rows;
-                        mainMat.SetTextureOffset("_MainTex", new Vector2(i, j));
+                        mainMat.SetTextureOffset("_MainTex", new Vector2((float)i / lines, (float)j / rows));
 
                     }
 					else

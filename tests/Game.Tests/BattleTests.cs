@@ -185,8 +185,8 @@ public class BattleTests
         using var p = new Player();
         p.Save("i MaxUnLockLevel 3");
         string output = p.Play("send Actor StartBattle;show HUD;swipe up;send EnergyIcon GetInteger Type;wait 0.1;swipe down;send EnergyIcon GetInteger Type;"
-            + "wait 0.1;swipe down;send PlayerPoint SetPlatStatu FIRE 30;wait 0.1;swipe left;show Player;send Player Hurt 30;wait 3;send HealthText get_text;"
-            + "wait 1.2;show Player;wait 2.6;send HealthText get_text", "Battle");
+            + "wait 0.1;swipe down;send PlayerPoint SetPlatStatu FIRE 30;send Player SetStatu INVISIBLE;wait 0.1;swipe left;show Player;send Player Hurt 30;wait 3;send HealthText get_text;"
+            + "show HUD;wait 1.2;show Player;wait 2.6;send HealthText get_text", "Battle");
         string hud = Player.After(output, "show HUD");
         Assert.Contains("BuffLock2", hud);
         Assert.DoesNotContain("BuffLock1", hud);
@@ -195,6 +195,9 @@ public class BattleTests
         Assert.Contains("ShellEffect", Player.After(output, "show Player"));
         Assert.Equal(1, Count(output, "sound: BUFFSHELL"));
         Assert.Equal(new[] { "95", "89" }, Results(output, "get_text"));
+        // The shell also turns the burn and dirt indicators off and wipes the dirt away.
+        string shelled = Player.After(output[output.LastIndexOf("> show HUD")..], "show HUD");
+        Assert.Equal(new[] { "Fire alpha=0.20", "Dirty alpha=0.20", "" }, new[] { "Fire", "Dirty", "Dirt" }.Select(n => Player.Line(shelled, n)));
         Assert.DoesNotContain("ShellEffect", output.Substring(output.LastIndexOf("> show Player")));
         Assert.Equal(2, Count(output, "sound: ONFIRE"));
     }

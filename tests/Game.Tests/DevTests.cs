@@ -152,14 +152,21 @@ public class DevRulesTests
     }
 
     [Fact]
-    public void BattleEffectsFaceTheHeadAndTheLaserBeamsScroll()
+    public void BattleEffectsFaceTheHeadAndTheLaserBeamsScrollAndTint()
     {
         InGameData.curLevel = 0;
         InGameData.curMonsterClass = MONSTERCLASS.EASY;
         Boot("Battle");
-        foreach (string c in "send Actor StartBattle;send Boss01(Clone) GetPlayerPlatform;send Actor SpawnSpecialBullet 1;wait 1.5".Split(';'))
+        foreach (string c in "send Actor StartBattle;send Boss01(Clone) GetPlayerPlatform;send Actor SpawnSpecialBullet 1".Split(';'))
             Commands.Run(c);
-        Assert.NotEqual(Vector2.zero, Commands.Find("Beam").GetComponent<LineRenderer>().material.GetTextureOffset("_MainTex"));
+        Run(1);
+        MatUVMove uv = Commands.Find("Beam").GetComponent<MatUVMove>();
+        uv.colorName = "_Color";
+        uv.startColor = uv.desColor = Color.white;
+        Run(0.5f);
+        Material beam = Commands.Find("Beam").GetComponent<LineRenderer>().material;
+        Assert.NotEqual(Vector2.zero, beam.GetTextureOffset("_MainTex"));
+        Assert.Equal(Color.white, beam.color); // the colour swings between its two, at full strength
         Commands.Run("send Boss01(Clone) SmashPlat Platform#2");
         Transform blast = PoolBoss.SpawnOutsidePool(Net.Instance.skills[0].m_Bullet.GetComponent<PoolControl>().recycleEffect, new Vector3(3, 2, 0), Quaternion.identity);
         Run(2 * Program.Frame);
@@ -199,7 +206,7 @@ public class DevRulesTests
     }
 
     [Fact]
-    public void UvTexMoveHidesUntilItsDelayThenStepsFramesFromTheTopRow()
+    public void UvTexMoveHidesUntilItsDelayThenStepsCellsFromTheTopRow()
     {
         GameObject go = new GameObject("Sheet");
         go.SetActive(false);
@@ -212,10 +219,10 @@ public class DevRulesTests
         Assert.False(r.enabled);
         Run(0.25f);
         Assert.True(r.enabled);
-        Assert.Equal(new Vector2(0, 2), r.material.mainTextureOffset);
+        Assert.Equal(new Vector2(0, 2f / 3), r.material.mainTextureOffset);
         Run(0.5f);
-        Assert.Equal(new Vector2(1, 1), r.material.mainTextureOffset);
+        Assert.Equal(new Vector2(0.25f, 1f / 3), r.material.mainTextureOffset);
         Run(0.6f);
-        Assert.Equal(new Vector2(3, 0), r.material.mainTextureOffset);
+        Assert.Equal(new Vector2(0.75f, 0), r.material.mainTextureOffset);
     }
 }

@@ -12,7 +12,7 @@ public class HallTests
 
     /// <summary>Page 0: level 1 passed with 6 stars, level 2 passed with 3, level 3 open with none, the
     /// rest locked; 9 stars, none spent; 3 refresh points; level 2 is the open one.</summary>
-    const string Save = "FirstRun 1;TotalStar 9;LeftStar 9;RereshPoint 3;MaxUnLockLevel 2;Level0 2;LevelStar0 3;LevelStar20 3;Level1 2;LevelStar1 3;Level2 1";
+    const string Save = "FirstRun 1;TotalStar 9;LeftStar 9;RereshPoint 3;MaxUnLockLevel 2;Level0 2;LevelStar0 3;LevelStar2_0 3;Level1 2;LevelStar1 3;Level2 1";
 
     public static Player Hall(string extra = "")
     {
@@ -33,12 +33,13 @@ public class HallTests
     [Fact]
     public void LevelPageShowsNumbersStarsLocksAndClasses()
     {
-        using var p = Hall();
+        using var p = Hall("LevelStar22 3"); // level 23's stars, which are not level 3's
         string o = p.Play(Enter + "show LevelPanel;send ClassArrow#1 get_localPosition;send ClassArrow#2 get_localPosition;send ClassArrow#3 get_localPosition");
         string page = Lines(Player.After(o, "show LevelPanel"));
         Assert.Contains("Level#1 layer=VRButton\nPlatform#1\nHeadIcon#1\nClassStone#1 fill=1.00\nLevelNum#1 text=\"Level 01\"\nUnlockNum#1 text=\"0\"\n"
             + "StarBar#1 fill=1.00 sprite=star3\nStarBar#2 fill=1.00 sprite=star3\nStarBar#3 fill=1.00 sprite=star0\nClassArrow#1\nClassButton#1", page);
         Assert.Contains("StarBar#4 fill=1.00 sprite=star3\nStarBar#5 fill=1.00 sprite=star0\nStarBar#6 fill=1.00 sprite=star0\nClassLock#1\nClassArrow#2\nClassButton#2", page);
+        Assert.Contains("StarBar#7 fill=1.00 sprite=star0", page);
         Assert.Contains("StarBar#9 fill=1.00 sprite=star0\nClassLock#2\nClassLock#3\nClassArrow#3\nLevel#4", page);
         // Locked: level 4 needs 6 stars (9 are had), so an earlier level blocks it; level 6 needs 10.
         Assert.Contains("UnlockNum#4 text=\"6\"\nStarBar#10 fill=1.00 sprite=star0\nStarBar#11 fill=1.00 sprite=star0\nStarBar#12 fill=1.00 sprite=star0\nLockPanel#1\nLockReason2#1\nLevel#5", page);
@@ -202,7 +203,7 @@ public class HallInProcessTests
         {
             // Saved page 1 (ExPlayLevel 12 = page 1, slot 2); level 14 open with 6 stars.
             PlayerPrefs.DeleteAll();
-            foreach ((string key, int value) in new[] { ("FirstRun", 1), ("ExPlayLevel", 12), ("Level13", 1), ("LevelStar13", 3), ("LevelStar213", 3) })
+            foreach ((string key, int value) in new[] { ("FirstRun", 1), ("ExPlayLevel", 12), ("Level13", 1), ("LevelStar13", 3), ("LevelStar2_13", 3) })
                 PlayerPrefs.SetInt(key, value);
             if (!Engine.SceneNames.Contains("Main")) Scenes.Register();
             Engine.Boot("Main");

@@ -12,7 +12,7 @@ public class StartTests
         using var p = new Player();
         string prefs = Player.After(p.Play("prefs", "--clear-data"), "prefs");
         foreach (string line in new[] { "FirstRun = 0", "LevelLanguage = EN", "TotalStar = 0", "LeftStar = 0", "RereshPoint = 0",
-            "Level0 = 1", "Level19 = 0", "LevelStar19 = 0", "LevelStar219 = 0", "LevelStar319 = 0", "BufferNumLevel2 = 0",
+            "Level0 = 1", "Level19 = 0", "LevelStar19 = 0", "LevelStar2_19 = 0", "LevelStar3_19 = 0", "BufferNumLevel2 = 0",
             "BufferTimeLevel2 = 0", "ExPlayLevel = 0", "MaxUnLockLevel = 0" })
             Assert.Contains(line + "\n", prefs);
         Assert.DoesNotContain("Level20 =", prefs);
@@ -23,7 +23,7 @@ public class StartTests
     {
         using var p = new Player();
         string prefs = Player.After(p.Play("prefs", "--clear-data", "--cheat"), "prefs");
-        foreach (string line in new[] { "Level0 = 1", "Level19 = 1", "LevelStar19 = 3", "LevelStar219 = 0", "MaxUnLockLevel = 30",
+        foreach (string line in new[] { "Level0 = 1", "Level19 = 1", "LevelStar19 = 3", "LevelStar2_19 = 0", "MaxUnLockLevel = 30",
             "TotalStar = 60", "LeftStar = 20", "RereshPoint = 90", "FirstRun = 0" })
             Assert.Contains(line + "\n", prefs);
     }
