@@ -574,7 +574,7 @@ public class Net : MonoBehaviour
         }
 
         // When no normal skill has any section slot left, normal attacks are marked unavailable.
-        // StartAttack's RANDOM NORMAL branch then falls through and still returns true.
+        // StartAttack's RANDOM NORMAL branch then fires nothing and returns false.
         hasNoNormalSkill = true;
         for (int i = 0; i < skills.Count; i++)
         {
@@ -701,6 +701,10 @@ public class Net : MonoBehaviour
                             index = tempSkills[index];
                             NormalAttack(index);
                             skillSpendTime = skills[index].lifeTime;
+                        }
+                        else
+                        {
+                            startAttack = false;
                         }
                         break;
                     case ATTACKTYPE.SPECIAL:
@@ -1252,7 +1256,7 @@ public class Net : MonoBehaviour
         // Integer division packs the range into one int: the minimum distance is disRange / 100
         // and the maximum is disRange % 100. For example, 512 gives a range of 5 to 12.
         Vector2 tempV = new Vector2(disRange / 100, disRange % 100);
-        GotoPointOnSphere(curPlatform, tempV, actorTrans);
+        GotoPointOnSphere(CurPlatform, tempV, actorTrans);
     }
 
     public float GetRandomValue(float lowLimit, float upLimit)
