@@ -164,7 +164,7 @@ public class DevRulesTests
         uv.colorName = "_Color";
         uv.startColor = uv.desColor = Color.white;
         Run(0.5f);
-        Material beam = Commands.Find("Beam").GetComponent<LineRenderer>().material;
+        Material beam = uv.GetComponent<LineRenderer>().material;
         Assert.NotEqual(Vector2.zero, beam.GetTextureOffset("_MainTex"));
         Assert.Equal(Color.white, beam.color); // the colour swings between its two, at full strength
         Commands.Run("send Boss01(Clone) SmashPlat Platform#2");
