@@ -386,10 +386,9 @@ public class Net : MonoBehaviour
         {
             stoneSlotMesh[i].mesh = gemcfg.m_StoneMesh;
             MeshRenderer mr = stoneSlotMesh[i].gameObject.GetComponent<MeshRenderer>();
-            // Stone slots always use material slot 9, which is also the upper bound that
-            // colorNumLimit is clamped to in Awake.
-            int num = 9;
-            mr.material = gemcfg.m_GemMats[num];
+            // Stone slots always use the STONE material slot, 9, which is also the upper bound
+            // that colorNumLimit is clamped to in Awake.
+            mr.material = gemcfg.m_GemMats[(int)EBLOCKTYPE.STONE];
             stoneRender.Add(mr);
             Collider col = stoneSlotMesh[i].gameObject.GetComponent<Collider>();
             stoneColliders.Add(col);
@@ -499,7 +498,7 @@ public class Net : MonoBehaviour
        
         // This is the fraction of gems still active. For example, 12 left out of 40 gives 0.3.
         // Clearing a section can shrink the active list faster than the matched pairs alone would.
-        healthRate = (float)realActiveSlotMesh.Count / (float)totalActiveNum;
+        healthRate = (float)realActiveSlotMesh.Count / totalActiveNum;
         if (healthRate <= 0)
         {
             Dead();
@@ -533,18 +532,18 @@ public class Net : MonoBehaviour
         {
             if (bColliders.Contains(deSectionSlots[index][i]))
             {
-                int IndexOf = bColliders.IndexOf(deSectionSlots[index][i]);
-                bColliders.RemoveAt(IndexOf);
-                realActiveSlotMesh.RemoveAt(IndexOf);
-                realRender.RemoveAt(IndexOf);
+                int slotIndex = bColliders.IndexOf(deSectionSlots[index][i]);
+                bColliders.RemoveAt(slotIndex);
+                realActiveSlotMesh.RemoveAt(slotIndex);
+                realRender.RemoveAt(slotIndex);
             }
 
             if (deColliders.Contains(deSectionSlots[index][i]))
             {
-                int IndexOf = deColliders.IndexOf(deSectionSlots[index][i]);
-                deColliders.RemoveAt(IndexOf);
-                deActiveSlotMesh.RemoveAt(IndexOf);
-                deActiveRender.RemoveAt(IndexOf);
+                int slotIndex = deColliders.IndexOf(deSectionSlots[index][i]);
+                deColliders.RemoveAt(slotIndex);
+                deActiveSlotMesh.RemoveAt(slotIndex);
+                deActiveRender.RemoveAt(slotIndex);
             }
         }
         hurtGemCount = 0;
@@ -560,15 +559,15 @@ public class Net : MonoBehaviour
         {
             if (skills[i].m_SectionIndex.Contains(index))
             {
-                int Indexof = skills[i].m_SectionIndex.IndexOf(index);
+                int slotIndex = skills[i].m_SectionIndex.IndexOf(index);
 
-                if (skills[i].m_SecSlots[Indexof].childCount > 0)
+                if (skills[i].m_SecSlots[slotIndex].childCount > 0)
                 {
-                    PoolBoss.Despawn(skills[i].m_SecSlots[Indexof].GetChild(0));
+                    PoolBoss.Despawn(skills[i].m_SecSlots[slotIndex].GetChild(0));
 
                 }
-                skills[i].m_SectionIndex.RemoveAt(Indexof);
-                skills[i].m_SecSlots.RemoveAt(Indexof);
+                skills[i].m_SectionIndex.RemoveAt(slotIndex);
+                skills[i].m_SecSlots.RemoveAt(slotIndex);
 
             }
         }
@@ -821,8 +820,7 @@ public class Net : MonoBehaviour
     {
         int index = multiIndex / 10;
         int miniIndex = multiIndex % 10;
-        Transform bullet;
-        bullet = PoolBoss.SpawnOutsidePool(roundSkills[index].m_Bullet, roundSkills[index].m_SkillSlots[miniIndex].position, roundSkills[index].m_SkillSlots[miniIndex].rotation);
+        Transform bullet = PoolBoss.SpawnOutsidePool(roundSkills[index].m_Bullet, roundSkills[index].m_SkillSlots[miniIndex].position, roundSkills[index].m_SkillSlots[miniIndex].rotation);
         if (roundSkills[index].slotParent == true)
         {
             bullet.parent = roundSkills[index].m_SkillSlots[miniIndex];
@@ -848,7 +846,7 @@ public class Net : MonoBehaviour
 
     public void CheckNearPoint()
     {
-        int NearIndex = 0;
+        int nearIndex = 0;
         // The starting distance is 10000, so flee points farther than that from the player are
         // never chosen. If none is closer, index 0 is kept.
         float curDis = 10000;
@@ -857,12 +855,12 @@ public class Net : MonoBehaviour
             float dis = Vector3.Distance(playerTrans.position, fleePoints[i].position);
             if (dis < curDis)
             {
-                NearIndex = i;
+                nearIndex = i;
                 curDis = dis;
             }
         }
 
-        curFleePoint = fleePoints[NearIndex];
+        curFleePoint = fleePoints[nearIndex];
         animCrl.SetInteger("Skill", 0);
     }
 
@@ -978,7 +976,7 @@ public class Net : MonoBehaviour
                 allIndex.Add(prePlatList.IndexOf(candidates[i]));
             }
 
-            PlatForm op = new PlatForm();
+            PlatForm op;
             int t;
             for (int i = 0; i < candidates.Count - 1; i++)
             {
@@ -1180,7 +1178,6 @@ public class Net : MonoBehaviour
         }
         if (needTransPlat)
         {
-            Transform pos = plat.transform.parent.parent;
             // With needTransPlat, the platform sits under a platSlot wrapper created in Awake, and
             // the whole wrapper is hidden.
             plat.transform.parent.gameObject.SetActive(false);
@@ -1239,7 +1236,7 @@ public class Net : MonoBehaviour
         {
             x *= -1;
         }
-        Vector3 res = new Vector3(x, Random.Range(-0f, 1f), Random.Range(-1f, 1f));
+        Vector3 res = new Vector3(x, Random.Range(0f, 1f), Random.Range(-1f, 1f));
         res = Vector3.Normalize(res);
         float dis = Random.Range(distanceRange.x, distanceRange.y);
         res = res * dis + desTrans.position;
@@ -1281,7 +1278,7 @@ public class Net : MonoBehaviour
             }
             else
             {
-                partsAi[index].enabled = statu > 0 ? true : false;
+                partsAi[index].enabled = statu > 0;
             }
         }
     }
