@@ -128,7 +128,7 @@ public class Actors : MonoBehaviour
         curGemNum = new int[bufferEffect.Length];
         bufferLockStatu = new bool[bufferEffect.Length];
 
-        BufferConifg conifg = Resources.Load<BufferConifg>("Config/BufferConfig");//从resource读取技能配置文件
+        BufferConifg config = Resources.Load<BufferConifg>("Config/BufferConfig");//从resource读取技能配置文件
         int numCount = 0;
         int timeCount = 0;
 
@@ -137,11 +137,11 @@ public class Actors : MonoBehaviour
             bool canUse;
             // With unlock level 5: a max level of 3 gives true, 5 with no stars gives true, and 6
             // gives false.
-            int m_MaxLevel = PlayerPrefs.GetInt("MaxUnLockLevel");
-            if(m_MaxLevel>conifg.skillsInfo[i].m_UnlockLevel){
+            int maxLevel = PlayerPrefs.GetInt("MaxUnLockLevel");
+            if(maxLevel>config.skillsInfo[i].m_UnlockLevel){
                 canUse = false;
-            }else if(m_MaxLevel == conifg.skillsInfo[i].m_UnlockLevel){
-                if(PlayerPrefs.GetInt("LevelStar"+m_MaxLevel.ToString() ) <= 0){
+            }else if(maxLevel == config.skillsInfo[i].m_UnlockLevel){
+                if(PlayerPrefs.GetInt("LevelStar"+maxLevel.ToString() ) <= 0){
                     canUse = true;
                 }else{
                     canUse = false;
@@ -157,8 +157,8 @@ public class Actors : MonoBehaviour
 
             buffsTime[i] = 0;
             curGemNum[i] = 0;
-            buffersNum[i] = (int)conifg.skillsInfo[i].m_Num[numCount].m_Val;//更新当前buffer的个数
-            buffsTimeLimit[i] = conifg.skillsInfo[i].m_Time[timeCount].m_Val;//获得当前buffer的时间
+            buffersNum[i] = (int)config.skillsInfo[i].m_Num[numCount].m_Val;//更新当前buffer的个数
+            buffsTimeLimit[i] = config.skillsInfo[i].m_Time[timeCount].m_Val;//获得当前buffer的时间
             GameContrl.Instance.UIIngame.SetBuffNum(i,buffersNum[i]);
 
             if(canUse){
@@ -370,11 +370,11 @@ public class Actors : MonoBehaviour
         }
 
         // BUILD has no case here because SetTimeScale plays its sound.
-        switch(index){
-            case 0:
+        switch(bufferType){
+            case EActorBuffer.RECOVER:
                 InGameData.uiSoundManager.PlayUISound(UISoundType.BUFFHEALTH);
                 break;
-            case 1:
+            case EActorBuffer.SHELL:
                 InGameData.uiSoundManager.PlayUISound(UISoundType.BUFFSHELL);
                 break;
         }
@@ -450,7 +450,7 @@ public class Actors : MonoBehaviour
     /// </summary>
     /// <param name="buffIndex">Buff index.</param>
     void SetUICollectValue(int buffIndex){
-        GameContrl.Instance.UIIngame.SetGemPercent((float)curGemNum[buffIndex]/(float)chargeBuffGemNum);
+        GameContrl.Instance.UIIngame.SetGemPercent((float)curGemNum[buffIndex]/chargeBuffGemNum);
         InGameData.uiSoundManager.PlayUISound(UISoundType.SIWTCHBUFF);
     }
 
@@ -486,10 +486,7 @@ public class Actors : MonoBehaviour
         // reverses this.
         float transTime = 0;
         float speedA = 0.2f,speedB = 1f;
-        float perAngleA = 45f,perAngleB = 60f;
-
-        perAngleA = 80f;
-        perAngleB = 96f;
+        float perAngleA = 80f,perAngleB = 96f;
 
         if(isSlow){
             speedA = 1f;

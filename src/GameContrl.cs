@@ -176,7 +176,7 @@ public class GameContrl : MonoBehaviour {
         if (netPath.Contains("Mark"))
         {
             uiIngame.SwitchPauseContent(false);
-            GameObject prefab = Instantiate(Resources.Load(netPath), Vector3.zero, Quaternion.identity) as GameObject;
+            Instantiate(Resources.Load(netPath), Vector3.zero, Quaternion.identity);
             InGameData.gameStau = GAMESTATU.LOSE;
             uiIngame.ShowPausePannel(true);
             uiIngame.ShowAimPoint(false);
@@ -348,8 +348,7 @@ public class GameContrl : MonoBehaviour {
     //声明绚烂特效的颜色和位置
     void ActiveMatchEffect(Transform slot1, Transform slot2)
     {
-        EBLOCKTYPE tempType;
-        tempType = (EBLOCKTYPE)Enum.Parse(typeof(EBLOCKTYPE), slot1.tag);
+        EBLOCKTYPE tempType = (EBLOCKTYPE)Enum.Parse(typeof(EBLOCKTYPE), slot1.tag);
         matchEffects[0].transform.position = slot1.position;
         matchEffects[0].ChangeColor(tempType);
         matchEffects[0].gameObject.SetActive(true);
@@ -367,7 +366,7 @@ public class GameContrl : MonoBehaviour {
     {
         if (iswin)
         {
-            int spendtime = (int)((Time.timeSinceLevelLoad - battleStartTime));
+            int spendtime = (int)(Time.timeSinceLevelLoad - battleStartTime);
             LevelResult result = levelInfo.CacuLevelClass(InGameData.curLevel, spendtime, maxCombo, totalCombo, playerActor.CollectBuffNum);
             LevelData data = new LevelData();
             data.m_SpendTime = spendtime;
@@ -375,7 +374,8 @@ public class GameContrl : MonoBehaviour {
             data.m_TotalCombo = totalCombo;
             data.m_TotalBuff = playerActor.CollectBuffNum;
 
-            // 2 marks the level as cleared; 397 sets 1 for a level that is only unlocked.
+            // 2 marks the level as cleared; the unlock below sets 1 for a level that is only
+            // unlocked.
             PlayerPrefs.SetInt("Level" + InGameData.curLevel.ToString(), 2);
             int lastStar = 0;
             switch (InGameData.curMonsterClass)
@@ -487,14 +487,14 @@ public class GameContrl : MonoBehaviour {
                     uiIngame.ShowAimPoint(false);
                     break;
                 case VRInput.SwipeDirection.UP:                 //往下挑选技能图标
-                    EActorBuffer dir3 = CacuBuff(-1);
-                    uiIngame.SwitchChargeBuff(dir3);
-                    playerActor.SwitchChargeBuff(dir3);
+                    EActorBuffer upBuff = CacuBuff(-1);
+                    uiIngame.SwitchChargeBuff(upBuff);
+                    playerActor.SwitchChargeBuff(upBuff);
                     break;
                 case VRInput.SwipeDirection.DOWN:
-                    EActorBuffer dir2 = CacuBuff(1);
-                    uiIngame.SwitchChargeBuff(dir2);
-                    playerActor.SwitchChargeBuff(dir2);
+                    EActorBuffer downBuff = CacuBuff(1);
+                    uiIngame.SwitchChargeBuff(downBuff);
+                    playerActor.SwitchChargeBuff(downBuff);
                     break;
             }
         }
@@ -603,7 +603,7 @@ public class GameContrl : MonoBehaviour {
     EActorBuffer CacuBuff(int diffNum)
     {
         int curbuff = (int)this.playerActor.ChargeBuff;
-        int orignal = curbuff;
+        int original = curbuff;
         curbuff += diffNum;
         if (curbuff < 0)
         {
@@ -620,7 +620,7 @@ public class GameContrl : MonoBehaviour {
             }
             curbuff %= 3;
             if (playerActor.bufferLockStatu[curbuff])
-                curbuff = orignal;
+                curbuff = original;
         }
 
         return (EActorBuffer)curbuff;

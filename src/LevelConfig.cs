@@ -45,7 +45,7 @@ public class LevelInfo : MonoBehaviour
                 // Time score is 30 plus up to 275: finishing in half the target time caps at
                 // 1.25×220; at twice the target or slower it floors at 30. Example: 80s on a 100s
                 // target gives (2−0.8)=1.2, 1.2×220=264, plus 30 is 294.
-                tempResult.m_TimeScore = Mathf.Max((int)(Mathf.Min(2F - ((float)spendTime / (float)m_levelsInfo[levelIndex].m_SpendTime), 1.25F) * 220), 0) + 30;
+                tempResult.m_TimeScore = Mathf.Max((int)(Mathf.Min(2F - ((float)spendTime / m_levelsInfo[levelIndex].m_SpendTime), 1.25F) * 220), 0) + 30;
                 // Each ratio caps at 1.25, so each of these three parts is at most 312; a zero
                 // target makes the division overflow to the cap.
                 tempResult.m_MaxComboScore = (int)(Mathf.Min((float)maxCombo / m_levelsInfo[levelIndex].m_MaxCombo, 1.25F) * 250);
@@ -73,7 +73,7 @@ public class LevelInfo : MonoBehaviour
 
                 break;
             case MONSTERCLASS.NORMAL:
-                tempResult.m_TimeScore = Mathf.Max((int)(Mathf.Min(2F - ((float)spendTime / (float)m_levelsInfo[levelIndex].m_SpendTime), 1.25F) * 220), 0) + 30;
+                tempResult.m_TimeScore = Mathf.Max((int)(Mathf.Min(2F - ((float)spendTime / m_levelsInfo[levelIndex].m_SpendTime), 1.25F) * 220), 0) + 30;
                 tempResult.m_MaxComboScore = (int)(Mathf.Min((float)maxCombo / m_levelsInfo[levelIndex].m_MaxCombo, 1.25F) * 250);
                 tempResult.m_TotalComboScore = (int)(Mathf.Min((float)totalCombo / m_levelsInfo[levelIndex].m_TotalCombo, 1.25F) * 250);
                 tempResult.m_TotalBuffScore = (int)(Mathf.Min((float)totalBuff / m_levelsInfo[levelIndex].m_TotalBuff, 1.25F) * 250);
@@ -95,7 +95,7 @@ public class LevelInfo : MonoBehaviour
                 tempResult.m_GetRefreshPoint = Mathf.Max((int)(m_levelsInfo[levelIndex].m_MaxRefreshPoint * tempResult.m_LevelClass / 3.0F) * 2, 1);
                 break;
             case MONSTERCLASS.HARD:
-                tempResult.m_TimeScore = Mathf.Max((int)(Mathf.Min(2F - ((float)spendTime / (float)m_levelsInfo[levelIndex].m_SpendTime), 1.25F) * 220), 0) + 30;
+                tempResult.m_TimeScore = Mathf.Max((int)(Mathf.Min(2F - ((float)spendTime / m_levelsInfo[levelIndex].m_SpendTime), 1.25F) * 220), 0) + 30;
                 tempResult.m_MaxComboScore = (int)(Mathf.Min((float)maxCombo / m_levelsInfo[levelIndex].m_MaxCombo, 1.25F) * 250);
                 tempResult.m_TotalComboScore = (int)(Mathf.Min((float)totalCombo / m_levelsInfo[levelIndex].m_TotalCombo, 1.25F) * 250);
                 tempResult.m_TotalBuffScore = (int)(Mathf.Min((float)totalBuff / m_levelsInfo[levelIndex].m_TotalBuff, 1.25F) * 250);
