@@ -53,16 +53,15 @@ public class SelLevelItem : MonoBehaviour {
     {
         curLevel = lNum;
         //设置头像
-        int tempLevel = lNum;
         Texture2D icon;
         // Levels 0 to 10 use their own head picture; higher levels share "Mark".
-        if (tempLevel <= 10)
+        if (lNum <= 10)
         {
-            icon = Resources.Load("UI/HeadPic/" + tempLevel.ToString(), typeof(Texture2D)) as Texture2D;
+            icon = Resources.Load("UI/HeadPic/" + lNum.ToString(), typeof(Texture2D)) as Texture2D;
         }
         else
         {
-            icon = Resources.Load("UI/HeadPic/" + "Mark", typeof(Texture2D)) as Texture2D;
+            icon = Resources.Load("UI/HeadPic/Mark", typeof(Texture2D)) as Texture2D;
         }
 
         // Pads to two digits, e.g. lNum 4 shows "Level 05".
@@ -79,17 +78,17 @@ public class SelLevelItem : MonoBehaviour {
 		curStarNum = sNum;
 		// Each bar holds 3 stars: e.g. sNum 5 gives bar 0 full (sprite 3), bar 1 at sprite 2, bar
 		// 2 empty (sprite 0).
-		int level = sNum / 3;
-		int temp = sNum % 3;
+		int fullBars = sNum / 3;
+		int lastBarStars = sNum % 3;
 		for (int i = 0; i < 3; i++)
 		{
-			// At sNum 9 level is 3, so no index matches and all three bars are full.
-			if( i == level)
+			// At sNum 9 fullBars is 3, so no index matches and all three bars are full.
+			if( i == fullBars)
 			{
-				stars1[i].overrideSprite = UI_Hall.Instance.starSprites[temp];
+				stars1[i].overrideSprite = UI_Hall.Instance.starSprites[lastBarStars];
 			}
 			else{
-				if( i < level)
+				if( i < fullBars)
 				{
 					stars1[i].overrideSprite = UI_Hall.Instance.starSprites[3];
 				}
@@ -106,9 +105,8 @@ public class SelLevelItem : MonoBehaviour {
             SwitchClaBtn1.SetActive(false);
             isLock = true;
             classStoneImg.color = new Color(0, 0, 0, 0.3f);
-            int i;
             // Every class lock is hidden on a locked level, since the lock panel covers it.
-            for(i = 0; i < this.monsterClassLocks1.Length;++i)
+            for(int i = 0; i < this.monsterClassLocks1.Length;++i)
             {
                 monsterClassLocks1[i].SetActive(false);
             }

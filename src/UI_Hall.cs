@@ -16,7 +16,7 @@ public class UI_Hall : MonoBehaviour
     public VRInput vrInput;
     private EUIHallState curUIState = EUIHallState.LEVEL;
     public SelLevelItem[] levelItems;//关卡选择Item
-    private LevelInfo leveInfo;
+    private LevelInfo levelInfo;
     private int bigLevel;//对应选项的难度选项
     private int smallLevel;//对应选项操作的关卡选项
     private int totalStarNum;//累计星球全局数
@@ -32,7 +32,7 @@ public class UI_Hall : MonoBehaviour
     //进入战斗/选项选择
     private void GetLastPlayLevel()
     {
-        leveInfo = Resources.Load("Config/LevelInfo", typeof(LevelInfo)) as LevelInfo;
+        levelInfo = Resources.Load("Config/LevelInfo", typeof(LevelInfo)) as LevelInfo;
         // Saved progress packs page and slot as page*10+slot, so 23 gives page 2, slot 3. A
         // missing key reads 0, which starts a new player on page 0.
         int exStage = PlayerPrefs.GetInt("ExPlayLevel");//记录玩家上次通关进度
@@ -53,20 +53,20 @@ public class UI_Hall : MonoBehaviour
             // A level's star count is the sum of its three separately saved star keys.
             starNum += PlayerPrefs.GetInt("LevelStar2_" + index);
             starNum += PlayerPrefs.GetInt("LevelStar3_" + index);
-            int unlockLimit = leveInfo.m_levelsInfo[index].m_UnlockLimit;//星球解锁门槛
-            int lockReson = 0;
+            int unlockLimit = levelInfo.m_levelsInfo[index].m_UnlockLimit;//星球解锁门槛
+            int lockReason = 0;
             // The lock reason is only worked out for unpassed levels. Passed levels keep 0.
             if (passState == 0)
             {
-                lockReson = CheckLockReason(unlockLimit);
+                lockReason = CheckLockReason(unlockLimit);
             }
-            levelItems[i].SetLevelInfo(passState, index, starNum, unlockLimit, lockReson);
+            levelItems[i].SetLevelInfo(passState, index, starNum, unlockLimit, lockReason);
         }
     }
     public void SwitchBigLevel(bool isExLevel)
     {
         // Pages are whole blocks of ten, so entries past the last full ten get no page.
-        int maxLevel = leveInfo.m_levelsInfo.Length / 10;
+        int maxLevel = levelInfo.m_levelsInfo.Length / 10;
         if (isExLevel)
         {
             // Pages never wrap. Moving past either end only plays the fail sound.
@@ -204,7 +204,7 @@ public class UI_Hall : MonoBehaviour
             stats = buffCfg.skillsInfo[type].m_Time[stage].m_Val;
             // This is the bar fill. Stage 2 in a 5-entry table gives 2/4 = 0.5, and the last stage
             // gives 1.
-            nextScale = (float)stage / (float)(buffCfg.skillsInfo[type].m_Time.Length - 1);
+            nextScale = (float)stage / (buffCfg.skillsInfo[type].m_Time.Length - 1);
             // At max level, nextStage and starNeed stay 0.
             if (stage >= buffCfg.skillsInfo[type].m_Time.Length - 1)//满级
             {
@@ -220,7 +220,7 @@ public class UI_Hall : MonoBehaviour
         else//增加数量
         {
             stats = buffCfg.skillsInfo[type].m_Num[stage].m_Val;
-            nextScale = (float)stage / (float)(buffCfg.skillsInfo[type].m_Num.Length - 1);
+            nextScale = (float)stage / (buffCfg.skillsInfo[type].m_Num.Length - 1);
             if (stage >= buffCfg.skillsInfo[type].m_Num.Length - 1)//满级
             {
                 isFull = true;
@@ -431,27 +431,27 @@ public class UI_Hall : MonoBehaviour
     public void BtnClickUpDown(bool isUp)
     {
         InGameData.uiSoundManager.PlayUISound(UISoundType.CLICK);
-        int temp;
+        int nextState;
         if (isUp)
         {
-            temp = (int)curUIState + 1;
+            nextState = (int)curUIState + 1;
             // Only states 0 to 2 are reachable. IsUp turns true when entering state 1 from below
             // and false when entering it from above.
-            if (temp > 2) return;
-            if (temp == 1)
+            if (nextState > 2) return;
+            if (nextState == 1)
                 stateAnim.SetBool("IsUp", true);
             // Since the bounds are already checked, the modulo changes nothing when the enum has
             // three or more members.
-            curUIState = (EUIHallState)(temp % System.Enum.GetValues(typeof(EUIHallState)).Length);
+            curUIState = (EUIHallState)(nextState % System.Enum.GetValues(typeof(EUIHallState)).Length);
             StartCoroutine(SwitchUIState(curUIState));
         }
         else
         {
-            temp = (int)curUIState - 1;
-            if (temp < 0) return;
-            if (temp == 1)
+            nextState = (int)curUIState - 1;
+            if (nextState < 0) return;
+            if (nextState == 1)
                 stateAnim.SetBool("IsUp", false);
-            curUIState = (EUIHallState)(temp % System.Enum.GetValues(typeof(EUIHallState)).Length);
+            curUIState = (EUIHallState)(nextState % System.Enum.GetValues(typeof(EUIHallState)).Length);
             StartCoroutine(SwitchUIState(curUIState));
         }
     }

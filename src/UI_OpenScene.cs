@@ -24,18 +24,18 @@ public class UI_OpenScene : MonoBehaviour
     public Button lauguageBtn;
 
     //Singleton--------
-    private static UI_OpenScene thisHall;
+    private static UI_OpenScene thisScene;
     public static UI_OpenScene Instance
     {
-        get { return thisHall; }
+        get { return thisScene; }
     }
     private void Awake()
     {
-        if (thisHall != null)
+        if (thisScene != null)
         {
-            DestroyImmediate(thisHall.gameObject);
+            DestroyImmediate(thisScene.gameObject);
         }
-        thisHall = this;
+        thisScene = this;
     }
 
     //for Fade
@@ -152,7 +152,7 @@ public class UI_OpenScene : MonoBehaviour
         for (int i = 0; i < langToggles.Length; i++)
         {
             // Only toggles whose name equals the current language are turned on.
-            langToggles[i].isOn = langToggles[i].name == curLanguage ? true : false;
+            langToggles[i].isOn = langToggles[i].name == curLanguage;
         }
         LocalizeText();
     }
