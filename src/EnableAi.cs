@@ -188,7 +188,7 @@ public class EnableAi : MonoBehaviour {
             int indexDir = (index-indexPart*1000)/100;
             float delayTime = (index-indexPart*1000-indexDir*100)/10f;
 
-            bool isPos = indexDir>0?true:false;
+            bool isPos = indexDir>0;
             StartCoroutine(partsAction.SetRotateSpeed(indexPart,delayTime,isPos));
         }
     }

@@ -85,10 +85,10 @@ public class NetPartsAction : MonoBehaviour {
 	/// there. A runSpeed of zero keeps the current speed.
 	/// </summary>
 	public IEnumerator StopCompleteCircle(int index,float runSpeed){
-		bool positive = realSpeed[index]<0f?false:true;
+		bool positive = realSpeed[index]>=0f;
 		float currentAngle = 0f;
 		float desAngle = 0f;
-		int tempLastNum = 0;
+		int fullTurns = 0;
 		switch(axisIndex[index]){
 		case 0:
 			currentAngle = partTrans[index].localEulerAngles.y;
@@ -104,35 +104,35 @@ public class NetPartsAction : MonoBehaviour {
 		// degrees going forward the target is 360; at 300 it is 720, so less than 90 degrees of
 		// travel is never used.
 		if(currentAngle>=0f){
-			tempLastNum = (int)(currentAngle/360f);
-			desAngle = currentAngle - 360f*tempLastNum;
+			fullTurns = (int)(currentAngle/360f);
+			desAngle = currentAngle - 360f*fullTurns;
 			if(positive){
 				if(desAngle<=270f){
-					desAngle = (tempLastNum+1)*360;
+					desAngle = (fullTurns+1)*360;
 				}else{
-					desAngle = (tempLastNum+2)*360;
+					desAngle = (fullTurns+2)*360;
 				}
 			}else{
 				if(desAngle>=90f){
-					desAngle = tempLastNum*360f;
+					desAngle = fullTurns*360f;
 				}else{
-					desAngle = (tempLastNum-1)*360f;
+					desAngle = (fullTurns-1)*360f;
 				}
 			}
 		}else{
-			tempLastNum = (int)(-currentAngle/360f);
-			desAngle = currentAngle + 360f*tempLastNum;
+			fullTurns = (int)(-currentAngle/360f);
+			desAngle = currentAngle + 360f*fullTurns;
 			if(positive){
 				if(desAngle<=-90f){
-					desAngle = -tempLastNum*360;
+					desAngle = -fullTurns*360;
 				}else{
-					desAngle = (1-tempLastNum)*360f;
+					desAngle = (1-fullTurns)*360f;
 				}
 			}else{
 				if(desAngle>=-270f){
-					desAngle = (-1-tempLastNum)*360f;
+					desAngle = (-1-fullTurns)*360f;
 				}else{
-					desAngle = (-2-tempLastNum)*360f;
+					desAngle = (-2-fullTurns)*360f;
 				}
 			}
 		}
@@ -162,9 +162,9 @@ public class NetPartsAction : MonoBehaviour {
 		}
 		// The angle is driven by hand from here on, so Update must not add its own spin as well.
 		realSpeed[index] = 0f;
-		float tempi = 0f;
-		while(tempi<tempTime){
-			tempi += Time.deltaTime;
+		float elapsedTime = 0f;
+		while(elapsedTime<tempTime){
+			elapsedTime += Time.deltaTime;
 			switch(axisIndex[index]){
 			case 0:
 				partTrans[index].localEulerAngles += new Vector3(0f,tempSpeed*Time.deltaTime,0f);

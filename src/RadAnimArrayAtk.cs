@@ -21,10 +21,10 @@ public class RadAnimArrayAtk : MonoBehaviour {
 		RefreshIndex();
 		isShooting = true;
 		for(int i=0;i<attackNum && animIndexList.Count>0;i++){
-			int tempi = animIndexList[Random.Range(0,animIndexList.Count)];
-			animArry[tempi].SetInteger("State",1);
-			animIndexList.Remove(tempi);
-			usedIndexList.Add(tempi);
+			int animIndex = animIndexList[Random.Range(0,animIndexList.Count)];
+			animArry[animIndex].SetInteger("State",1);
+			animIndexList.Remove(animIndex);
+			usedIndexList.Add(animIndex);
 		}
 	}
 

@@ -85,11 +85,11 @@ public class SubNet : MonoBehaviour {
 		}
 		currentActiveNum = refslotMeshes.Count;
 		// Colours are given in pairs so every gem has a match.
-		// Indices start at 10 in EBLOCKTYPE, and at most 4 colours are used.
+		// Indices start at BROWN (10) in EBLOCKTYPE, and at most 4 colours are used.
 		for (int i=0; i+1<refslotMeshes.Count; i+=2)
 		{
 			colorNumLimit = colorNumLimit<=4?colorNumLimit:4;
-			int colorIndex = UnityEngine.Random.Range(0,colorNumLimit)+10;
+			int colorIndex = UnityEngine.Random.Range(0,colorNumLimit)+(int)EBLOCKTYPE.BROWN;
 			string color = ((EBLOCKTYPE)colorIndex).ToString();
 			refslotMeshes[i].tag = color;
 			refslotMeshes[i].mesh = gemcfg.m_GemMesh;
@@ -101,7 +101,7 @@ public class SubNet : MonoBehaviour {
 		for (int i=0; i<stoneslotMeshes.Count; i++)
 		{
 			stoneslotMeshes[i].mesh = gemcfg.m_StoneMesh;
-			stoneRend[i].material = gemcfg.m_GemMats[9];
+			stoneRend[i].material = gemcfg.m_GemMats[(int)EBLOCKTYPE.STONE];
 		}
 		isInited = true;
 	}
@@ -109,9 +109,9 @@ public class SubNet : MonoBehaviour {
 	private void RefreshGem(){
 		tempParents.Clear();
 		while(parents.Count>0){
-			int tempi = UnityEngine.Random.Range(0,parents.Count);
-			tempParents.Add(parents[tempi]);
-			parents.RemoveAt(tempi);
+			int index = UnityEngine.Random.Range(0,parents.Count);
+			tempParents.Add(parents[index]);
+			parents.RemoveAt(index);
 		}
 		for(int i=0;i<tempParents.Count;i++){
 			parents.Add(tempParents[i]);
