@@ -9,10 +9,10 @@ public class EffectColor : MonoBehaviour {
 	}
 
 	public void ChangeColor(EBLOCKTYPE gemType){
-		int colorInex = (int)gemType;
+		int colorIndex = (int)gemType;
 		for(int i=0;i<particles.Length;i++){
 			// colors is looked up by the EBLOCKTYPE value, so it must cover every value passed in.
-			particles[i].startColor = colors[colorInex];
+			particles[i].startColor = colors[colorIndex];
 		}
 	}
 }

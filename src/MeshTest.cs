@@ -4,12 +4,11 @@ public class MeshTest : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-        GemConfig gemConifg = Resources.Load<GemConfig>("Config/GemConfig");
+        GemConfig gemConfig = Resources.Load<GemConfig>("Config/GemConfig");
 
         GameObject go = new GameObject();
-        // Both values are replaced inside the loop before they are used.
-        MeshFilter mf = new MeshFilter();
-        MeshRenderer mr = new MeshRenderer();
+        MeshFilter mf;
+        MeshRenderer mr;
         Transform mt;
 
         int index = 0;
@@ -24,17 +23,17 @@ public class MeshTest : MonoBehaviour {
             index = i % 3;
             if (index == 0)
             {
-                mf.mesh = gemConifg.m_FrameMesh;
+                mf.mesh = gemConfig.m_FrameMesh;
             }
             else if (index == 1)
             {
-                mf.mesh = gemConifg.m_GemMesh;
+                mf.mesh = gemConfig.m_GemMesh;
             }
             else
             {
-                mf.mesh = gemConifg.m_StoneMesh;
+                mf.mesh = gemConfig.m_StoneMesh;
             }
-            mr.material = gemConifg.m_GemMats[index];
+            mr.material = gemConfig.m_GemMats[index];
 
             mt = go.GetComponent<Transform>();
             // Ten cubes spaced 3 units apart along x.

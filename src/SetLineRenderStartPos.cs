@@ -4,9 +4,6 @@ using Random=UnityEngine.Random;
 public class SetLineRenderStartPos : MonoBehaviour {
 
 	LineRenderer[] m_linerenderers;
-	public SetLineRenderStartPos()
-	{
-	}
 	// Use this for initialization
 	public void Start () {
 		m_linerenderers = this.gameObject.GetComponentsInChildren<LineRenderer>();
