@@ -12,7 +12,7 @@ public class PlatForm : MonoBehaviour {
 	private Transform childTrans;
 	private Transform curStatuEffect;
 	public Animator swingAim;
-	private Vector2 orignalPara = new Vector2(0f,0f);
+	private Vector2 originalPara = new Vector2(0f,0f);
 	public EBLOCKTYPE gemCollectType = EBLOCKTYPE.RED;
 	public EPlatStatu CurStatu{
 		get{
@@ -74,7 +74,7 @@ public class PlatForm : MonoBehaviour {
 		if(swingAim){
 			if(transTime>0f){
 				while(tempTime<transTime){
-					Vector2 tempforce = Vector2.Lerp(orignalPara,forcePara,tempTime/transTime);
+					Vector2 tempforce = Vector2.Lerp(originalPara,forcePara,tempTime/transTime);
 					swingAim.SetFloat("X",tempforce.x);
 					swingAim.SetFloat("Y",tempforce.y);
 					tempTime += Time.deltaTime;

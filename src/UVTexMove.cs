@@ -17,8 +17,7 @@ public class UVTexMove : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		
-		Renderer render = gameObject.GetComponent<Renderer>();
-		mainMat = render.material;
+		mainMat = gameObject.GetComponent<Renderer>().material;
 		
 		// A value of 0 or below means use the whole sheet, e.g. 3 rows by 4 columns gives 12
 		// frames.
