@@ -198,7 +198,7 @@ namespace VRStandardAssets.Utils
 			int typeValue = (int)colorType;
 			// Only colour types 1 to 8 drive the crystal animator. RANDOM, STONE and the later
 			// values are ignored.
-			if (typeValue > 0 && typeValue < 9)
+			if (typeValue > 0 && typeValue < (int)EBLOCKTYPE.STONE)
 				crisralAnim.SetInteger ("Type", typeValue);
 		}
 
