@@ -73,11 +73,7 @@ public class BulletDelayBoom : BulletBase
         if (Vector3.Distance(thisTrans.position, playerActor.transform.position) < hitDistance)
         {
             playerActor.Hurt(hurtPoint, false);
-            poolCrl.PoolRecycle();
         }
-        else
-        {
-            poolCrl.PoolRecycle();
-        }
+        poolCrl.PoolRecycle();
     }
 }
